@@ -8,6 +8,7 @@ using System;
 using System.Data;
 using System.Web;
 using System.Web.Mvc;
+using Controles = Sammmvc.App_Start.Controles;
 
 namespace Sammmvc.Controllers
 {
@@ -53,14 +54,14 @@ namespace Sammmvc.Controllers
         public JsonResult CrearMaestro(string p_str_json)
         {
             JObject jar_json = JObject.Parse(p_str_json);
-            bool cr_str_mensaje = t_i_maestro.f_job_GuardarRegistro(jar_json);
+            JObject cr_str_mensaje = t_i_maestro.f_job_GuardarRegistro(jar_json);
             return Json(cr_str_mensaje.ToString());
         }
 
         [HttpPost]
         public JsonResult EliminarMaestro(string p_str_tabla, string p_str_id)
         {
-            bool cr_str_mensaje = t_i_maestro.f_job_EliminarRegistro(p_str_tabla, p_str_id);
+            JObject cr_str_mensaje = t_i_maestro.f_job_EliminarRegistro(p_str_tabla, p_str_id);
             return Json(cr_str_mensaje.ToString());
         }
 

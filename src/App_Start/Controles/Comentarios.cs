@@ -1,5 +1,4 @@
 using Sammmvc.App_Code.Seguridad;
-using Sammmvc.App_Start.Plugins.DropZone;
 using capadatos;
 using capadatos.samm_datos;
 using Newtonsoft.Json.Linq;
