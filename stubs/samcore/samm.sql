@@ -24,9 +24,9 @@ insert into seg_funcionalidad values (2, 'Equipos', 'Index/Samm', 'build', 0, 2,
 insert into seg_funcionalidad values (3, 'Configuracion', '', 'settings', 0, 3, 'mn_configuracion', '');
 insert into seg_funcionalidad values (4, 'Maestros', 'Index/Maestros', 'list', 3, 1, '', '');
 insert into seg_funcionalidad values (5, 'Integracion', 'Index/Sincronizador', 'sync', 3, 2, '', '');
-insert into seg_funcionalidad values (7, 'Cambiar clave', 'USUARIO', 'vpn_key', 0, 1, '', 's_cargarContenido(''Login/ActualizacionClave''); return false;');
-insert into seg_funcionalidad values (8, 'Acerca de', 'USUARIO', 'info', 0, 2, '', 's_cargarContenido(''Login/Acerca''); return false;');
-insert into seg_funcionalidad values (9, 'Salir', 'USUARIO', 'exit_to_app', 0, 3, '', 'location.href=''Login/salir''; return false;');
+insert into seg_funcionalidad values (7, 'Cambiar clave', 'USUARIO', 'vpn_key', 0, 1, '', 'location.href=''/Login/ActualizacionClave''; return false;');
+insert into seg_funcionalidad values (8, 'Acerca de', 'USUARIO', 'info', 0, 2, '', 's_cargarContenido(''/Login/Acerca''); return false;');
+insert into seg_funcionalidad values (9, 'Salir', 'USUARIO', 'exit_to_app', 0, 3, '', 'location.href=''/Login/salir''; return false;');
 create table seg_perfil_funcionalidad (id_perfil integer, id_funcionalidad integer);
 insert into seg_perfil_funcionalidad select 1, id from seg_funcionalidad;
 insert into seg_perfil_funcionalidad select 2, id from seg_funcionalidad where id in (1, 2, 7, 8, 9);

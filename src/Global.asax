@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Sammmvc.MvcApplication" Language="C#" %>

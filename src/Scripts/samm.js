@@ -1,0 +1,111 @@
+// Funciones de las paginas de SAMM y del HTML que generan los controles (JavaScript plano).
+
+// Envia una peticion; p_fn_respuesta recibe el texto de la respuesta.
+function s_peticion(p_str_metodo, p_str_url, p_obj_cuerpo, p_str_tipo, p_fn_respuesta) {
+    var l_xhr = new XMLHttpRequest();
+    l_xhr.open(p_str_metodo, p_str_url, true);
+    if (p_str_tipo) { l_xhr.setRequestHeader('Content-Type', p_str_tipo); }
+    l_xhr.onload = function () { if (p_fn_respuesta) { p_fn_respuesta(l_xhr.responseText, l_xhr.status); } };
+    l_xhr.send(p_obj_cuerpo);
+}
+
+// Publica un objeto JSON como el primer valor del formulario (campo sin nombre), que es lo que
+// leen los controladores en Request.Params[0].
+function s_postJson(p_str_url, p_obj_json, p_fn_respuesta) {
+    s_peticion('POST', p_str_url, '=' + encodeURIComponent(JSON.stringify(p_obj_json)), 'application/x-www-form-urlencoded', p_fn_respuesta);
+}
+
+// Publica los campos de un formulario y muestra la respuesta en lbl_respuesta.
+function s_enviarFormulario(p_str_url, p_frm) {
+    var l_arr = [];
+    for (var i = 0; i < p_frm.elements.length; i++) {
+        var l_elm = p_frm.elements[i];
+        if (l_elm.name) { l_arr.push(encodeURIComponent(l_elm.name) + '=' + encodeURIComponent(l_elm.value)); }
+    }
+    s_peticion('POST', p_str_url, l_arr.join('&'), 'application/x-www-form-urlencoded', function (p_str_texto) {
+        document.getElementById('lbl_respuesta').textContent = JSON.parse(p_str_texto);
+    });
+}
+
+// Carga el resultado de una URL dentro de un elemento y ejecuta sus scripts.
+function s_cargarEn(p_str_id, p_str_url, p_fn_listo) {
+    s_peticion('GET', p_str_url, null, null, function (p_str_html) {
+        var l_elm = document.getElementById(p_str_id);
+        l_elm.innerHTML = p_str_html;
+        var l_arr_scripts = l_elm.getElementsByTagName('script');
+        for (var i = 0; i < l_arr_scripts.length; i++) { eval(l_arr_scripts[i].text); }
+        if (p_fn_listo) { p_fn_listo(); }
+    });
+}
+
+// Muestra el contenido de una URL en el contenedor emergente del layout.
+function s_cargarContenido(p_str_url) {
+    document.getElementById('div_ventanaEmergente').style.display = 'block';
+    s_cargarEn('div_contenidoEmergente', p_str_url);
+}
+
+function s_cerrarVentanaEmergente() {
+    document.getElementById('div_ventanaEmergente').style.display = 'none';
+}
+
+// Abre una pagina del sitio anterior en otra ventana.
+function s_abrirVentanaEmergente(p_str_url) {
+    window.open(p_str_url, '_blank');
+}
+
+// El usuario que debe cambiar su clave va a la pagina de cambio de clave.
+function s_validarCambioClave() {
+    s_peticion('POST', '/Login/ClaveActualizada', '', 'application/x-www-form-urlencoded', function (p_str_texto) {
+        if (p_str_texto === 'true') { location.href = '/Login/ActualizacionClave'; }
+    });
+}
+
+// Busquedas: input.autocomplete "txt_<id>", oculto "<id>" con el valor y "<id>_coleccion" con
+// "texto:valor,texto:valor".
+function fp_arr_coleccion(p_str_id) {
+    var l_hdd = document.getElementById(p_str_id + '_coleccion');
+    var l_arr = [];
+    if (!l_hdd || !l_hdd.value) { return l_arr; }
+    var l_arr_pares = l_hdd.value.split(',');
+    for (var i = 0; i < l_arr_pares.length; i++) {
+        var l_int = l_arr_pares[i].lastIndexOf(':');
+        l_arr.push({ texto: l_arr_pares[i].substring(0, l_int), valor: l_arr_pares[i].substring(l_int + 1) });
+    }
+    return l_arr;
+}
+
+document.addEventListener('focusin', function (p_evt) {
+    var l_txt = p_evt.target;
+    if (!l_txt.classList || !l_txt.classList.contains('autocomplete') || l_txt.getAttribute('list')) { return; }
+    var l_str_id = l_txt.id.substring(4);
+    var l_dtl = document.createElement('datalist');
+    l_dtl.id = 'dtl_' + l_str_id;
+    var l_arr = fp_arr_coleccion(l_str_id);
+    for (var i = 0; i < l_arr.length; i++) {
+        var l_opt = document.createElement('option');
+        l_opt.value = l_arr[i].texto;
+        l_dtl.appendChild(l_opt);
+    }
+    l_txt.parentNode.appendChild(l_dtl);
+    l_txt.setAttribute('list', l_dtl.id);
+});
+
+document.addEventListener('change', function (p_evt) {
+    var l_txt = p_evt.target;
+    if (!l_txt.classList || !l_txt.classList.contains('autocomplete')) { return; }
+    var l_str_id = l_txt.id.substring(4);
+    var l_arr = fp_arr_coleccion(l_str_id);
+    var l_str_valor = '';
+    for (var i = 0; i < l_arr.length; i++) {
+        if (l_arr[i].texto === l_txt.value) { l_str_valor = l_arr[i].valor; }
+    }
+    document.getElementById(l_str_id).value = l_str_valor;
+    if (l_str_valor !== '') { s_seleccionarValor(l_str_id, l_str_valor, l_txt); }
+});
+
+// Lo que sigue a elegir un valor en una busqueda.
+function s_seleccionarValor(p_str_id, p_str_valor, p_txt) {
+    if (p_str_id.indexOf('bus_estado_') === 0) {
+        s_cargarContenido('/MisSolicitudes/CargarCambioEstado?p_str_idEstado=' + p_str_valor + '&p_str_idDocumento=' + p_str_id.substring(11));
+    }
+}
