@@ -4,6 +4,7 @@ using System;
 using System.Configuration;
 using System.Data;
 using System.IO;
+using System.Net.Configuration;
 using System.Net.Mail;
 using System.Security.Cryptography;
 using System.Text;
@@ -149,14 +150,68 @@ namespace samcore
             return (DateTime.Today - p_dat_ultimoCambio.Date).TotalDays > l_int_dias;
         }
 
+        /// <summary>
+        /// Si el correo es el del usuario, le asigna una clave temporal que debe cambiar y se la
+        /// envia por correo.
+        /// </summary>
         public string f_str_enviarCorreoUsuario(string p_str_usuario, string p_str_correo)
         {
-            throw new NotImplementedException();
+            DataTable l_dtt = BaseDatos.f_dtt_consultar("select id, nombre, correo from seg_usuario where active=1 and usuario=@p0 and lower(correo)=lower(@p1)", p_str_usuario ?? "", p_str_correo ?? "");
+            if (l_dtt.Rows.Count == 0)
+            {
+                return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "usuarioCorreoNoCoincide");
+            }
+            byte[] l_arr = new byte[6];
+            using (RandomNumberGenerator l_rng = RandomNumberGenerator.Create())
+            {
+                l_rng.GetBytes(l_arr);
+            }
+            string l_str_clave = Convert.ToBase64String(l_arr).Replace('+', 'x').Replace('/', 'y');
+            MailMessage l_msj = new MailMessage();
+            l_msj.To.Add(l_dtt.Rows[0]["correo"].ToString());
+            l_msj.Subject = Aplicacion.f_str_textoRecurso("res_mensajes", "asuntoRecuperarClave");
+            l_msj.Body = string.Format(Aplicacion.f_str_textoRecurso("res_mensajes", "cuerpoRecuperarClave"), l_dtt.Rows[0]["nombre"], p_str_usuario, l_str_clave);
+            fp_smtp_cliente(l_msj).Send(l_msj);
+            BaseDatos.f_int_ejecutar("update seg_usuario set clave=@p0, cambiarClave=1 where id=@p1", BaseDatos.f_str_huella(l_str_clave), l_dtt.Rows[0]["id"]);
+            return "ok|" + string.Format(Aplicacion.f_str_textoRecurso("res_mensajes", "claveEnviada"), l_dtt.Rows[0]["correo"]);
         }
 
+        /// <summary>
+        /// Cliente de correo con la configuracion system.net/mailSettings/smtp, que Mono no aplica
+        /// por si solo a la entrega en carpeta.
+        /// </summary>
+        private static SmtpClient fp_smtp_cliente(MailMessage p_msj)
+        {
+            SmtpClient l_cli = new SmtpClient();
+            SmtpSection l_cfg = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+            if (l_cfg != null && l_cfg.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+            {
+                l_cli.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
+                l_cli.PickupDirectoryLocation = l_cfg.SpecifiedPickupDirectory.PickupDirectoryLocation;
+            }
+            if (p_msj.From == null && l_cfg != null)
+            {
+                p_msj.From = new MailAddress(l_cfg.From);
+            }
+            return l_cli;
+        }
+
+        /// <summary>
+        /// Cambia la clave si la actual es correcta y las dos nuevas coinciden.
+        /// </summary>
         public string f_str_cambiarClave(int p_int_usuario, string p_str_claveAntigua, string p_str_claveNueva, string p_str_claveNueva2)
         {
-            throw new NotImplementedException();
+            object l_obj_clave = BaseDatos.f_obj_escalar("select clave from seg_usuario where id=@p0", p_int_usuario);
+            if (l_obj_clave == null || l_obj_clave.ToString() != BaseDatos.f_str_huella(p_str_claveAntigua))
+            {
+                return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "claveActualIncorrecta");
+            }
+            if (string.IsNullOrEmpty(p_str_claveNueva) || p_str_claveNueva != p_str_claveNueva2)
+            {
+                return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "clavesNoCoinciden");
+            }
+            BaseDatos.f_int_ejecutar("update seg_usuario set clave=@p0, cambiarClave=0, fechaUltimoCambioClave_fh=date('now') where id=@p1", BaseDatos.f_str_huella(p_str_claveNueva), p_int_usuario);
+            return "ok|" + Aplicacion.f_str_textoRecurso("res_mensajes", "claveActualizada");
         }
 
         public DataTable f_dtt_obtenerMenusMVC()

@@ -32,6 +32,8 @@ namespace Sammmvc.Tests
             l_psi.EnvironmentVariables["RUN_DIR"] = l_str_run;
             l_psi.EnvironmentVariables["SAMM_BD"] = Bd;
             Environment.SetEnvironmentVariable("SAMM_BD", Bd);
+            Directory.CreateDirectory(l_str_run);
+            samcore.BaseDatos.f_con_abrir().Dispose();
             t_prc = Process.Start(l_psi);
             for (int i = 0; i < 120; i++)
             {

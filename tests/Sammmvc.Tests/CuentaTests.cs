@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using samcore;
+using Xunit;
+
+namespace Sammmvc.Tests
+{
+    [Collection("pila")]
+    public class CuentaTests
+    {
+        private readonly Pila t_pila;
+
+        public CuentaTests(Pila p_pila)
+        {
+            t_pila = p_pila;
+        }
+
+        private static string fp_str_claveEnCorreo(string p_str_correo)
+        {
+            FileInfo l_fli = new DirectoryInfo("/tmp/samm-correo").GetFiles("*.eml").OrderByDescending(f => f.LastWriteTimeUtc)
+                .First(f => File.ReadAllText(f.FullName).Contains(p_str_correo));
+            return Regex.Match(File.ReadAllText(l_fli.FullName), @"es: (\S+) \.").Groups[1].Value;
+        }
+
+        [Fact]
+        public void Recuperar_cambiar_y_volver_a_ingresar_con_la_clave_nueva()
+        {
+            Navegador l_nav = t_pila.Navegador();
+            Assert.Contains("name=\"txt_correo\"", l_nav.Get("Login/RecuperarCuenta"));
+            string l_str_error = l_nav.Post("Login/RecuperarClave", "txt_usuario=tecnico&txt_correo=otro@cliente.test").Content.ReadAsStringAsync().Result;
+            Assert.StartsWith("\"error|", l_str_error);
+            Assert.Equal(BaseDatos.f_str_huella("Tecnico123"), BaseDatos.f_obj_escalar("select clave from seg_usuario where usuario='tecnico'"));
+
+            string l_str_ok = l_nav.Post("Login/RecuperarClave", "txt_usuario=tecnico&txt_correo=tatiana@cliente.test").Content.ReadAsStringAsync().Result;
+            Assert.StartsWith("\"ok|", l_str_ok);
+            string l_str_temporal = fp_str_claveEnCorreo("tatiana@cliente.test");
+
+            Navegador l_nav2 = t_pila.Navegador("tecnico", l_str_temporal);
+            Assert.Equal("true", l_nav2.Post("Login/ClaveActualizada", "").Content.ReadAsStringAsync().Result);
+            Assert.Contains("s_validarCambioClave", l_nav2.Get("MisSolicitudes/Index"));
+            Assert.Contains("name=\"txt_contrasena2\"", l_nav2.Get("Login/ActualizacionClave"));
+
+            Assert.StartsWith("\"error|", l_nav2.Post("Login/ActualizarClave", "txt_claveActual=mala&txt_contrasena=Otra456&txt_contrasena2=Otra456").Content.ReadAsStringAsync().Result);
+            Assert.StartsWith("\"error|", l_nav2.Post("Login/ActualizarClave", "txt_claveActual=" + l_str_temporal + "&txt_contrasena=Otra456&txt_contrasena2=Otra457").Content.ReadAsStringAsync().Result);
+            Assert.StartsWith("\"ok", l_nav2.Post("Login/ActualizarClave", "txt_claveActual=" + l_str_temporal + "&txt_contrasena=Otra456&txt_contrasena2=Otra456").Content.ReadAsStringAsync().Result);
+            Assert.Equal("false", l_nav2.Post("Login/ClaveActualizada", "").Content.ReadAsStringAsync().Result);
+
+            Assert.Equal("True", t_pila.Navegador("tecnico", "Otra456").Get("Login/ValidarSesion"));
+            Assert.Equal("False", t_pila.Navegador("tecnico", l_str_temporal).Get("Login/ValidarSesion"));
+        }
+
+        [Fact]
+        public void Clave_vencida_obliga_a_cambiarla_al_ingresar()
+        {
+            BaseDatos.f_int_ejecutar("insert into seg_usuario (usuario, nombre, correo, clave, id_perfil, id_tercero, cambiarClave, fechaUltimoCambioClave_fh) values ('vencido', 'Usuario Vencido', 'v@cliente.test', @p0, 2, 1, 0, date('now', '-91 days'))", BaseDatos.f_str_huella("Vencido1"));
+            Navegador l_nav = t_pila.Navegador("vencido", "Vencido1");
+            Assert.Equal("True", l_nav.Get("Login/ValidarSesion"));
+            Assert.Equal("true", l_nav.Post("Login/ClaveActualizada", "").Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void Token_del_sitio_anterior_abre_sesion_en_otro_navegador_y_uno_danado_no()
+        {
+            string l_str_pagina = t_pila.Navegador().Ingresar("cliente", "Cliente123").Content.ReadAsStringAsync().Result;
+            string l_str_aut = Regex.Match(l_str_pagina, @"LoginToken\.aspx\?aut=([^']*)'").Groups[1].Value;
+            Assert.Contains("tkn=", l_str_aut);
+
+            Navegador l_nav = t_pila.Navegador();
+            l_nav.Cliente.GetAsync(t_pila.Url("Login/AutenticacionXToken?aut=" + Uri.EscapeDataString(l_str_aut))).Wait();
+            Assert.Equal("True", l_nav.Get("Login/ValidarSesion"));
+            Assert.Contains("Carlos Cliente", l_nav.Get("MisSolicitudes/Index"));
+
+            Navegador l_nav2 = t_pila.Navegador();
+            l_nav2.Cliente.GetAsync(t_pila.Url("Login/AutenticacionXToken?aut=" + Uri.EscapeDataString("AB" + l_str_aut.Substring(4)))).Wait();
+            Assert.Equal("False", l_nav2.Get("Login/ValidarSesion"));
+        }
+    }
+
+    public class CuentaReglasTests
+    {
+        [Theory]
+        [InlineData(-90, false)]
+        [InlineData(-91, true)]
+        public void Cambio_de_clave_por_dias_desde_el_ultimo_cambio(int p_int_dias, bool p_bol_esperado)
+        {
+            Assert.Equal(p_bol_esperado, FabricaUsuario.f_obtenerUsuario(0, "01", "").f_bol_cambiarClave(DateTime.Today.AddDays(p_int_dias), "01"));
+        }
+
+        [Fact]
+        public void Credencial_cifrada_es_apta_para_url_y_se_separa_como_la_lee_el_ingreso_por_token()
+        {
+            ICriptografia l_cri = FabricaCriptografia.f_obj_obtenerCriptografia();
+            string l_str_aut = l_cri.f_str_encriptarAutenticacion("cliente", "a+b/c=d", "\"tok\"", "");
+            string[] l_arr = l_str_aut.Replace("tkn=", "#").Split('#');
+            Assert.Equal(2, l_arr.Length);
+            Assert.Equal("\"tok\"", l_arr[1]);
+            Assert.Matches("^[A-Za-z0-9_-]+$", l_arr[0]);
+            Assert.Equal("usr=clienteclv=a+b/c=d", l_cri.f_str_decriptar(l_arr[0], ""));
+            Assert.ThrowsAny<Exception>(() => l_cri.f_str_decriptar(l_arr[0], "otra licencia"));
+        }
+    }
+}
