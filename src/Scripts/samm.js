@@ -96,16 +96,45 @@ document.addEventListener('change', function (p_evt) {
     var l_str_id = l_txt.id.substring(4);
     var l_arr = fp_arr_coleccion(l_str_id);
     var l_str_valor = '';
+    var l_bol_encontrado = false;
     for (var i = 0; i < l_arr.length; i++) {
-        if (l_arr[i].texto === l_txt.value) { l_str_valor = l_arr[i].valor; }
+        if (l_arr[i].texto === l_txt.value) { l_str_valor = l_arr[i].valor; l_bol_encontrado = true; }
     }
     document.getElementById(l_str_id).value = l_str_valor;
-    if (l_str_valor !== '') { s_seleccionarValor(l_str_id, l_str_valor, l_txt); }
+    if (l_bol_encontrado) { s_seleccionarValor(l_str_id, l_str_valor, l_txt); }
 });
 
 // Lo que sigue a elegir un valor en una busqueda.
 function s_seleccionarValor(p_str_id, p_str_valor, p_txt) {
     if (p_str_id.indexOf('bus_estado_') === 0) {
         s_cargarContenido('/MisSolicitudes/CargarCambioEstado?p_str_idEstado=' + p_str_valor + '&p_str_idDocumento=' + p_str_id.substring(11));
+    } else if (/_grupo$/.test(p_str_id)) {
+        s_agruparGrilla(p_str_id.substring(0, p_str_id.length - 6), p_str_valor);
     }
+}
+
+// Vuelve a cargar una grilla agrupada por una columna; el contenedor con data-url la sirve.
+function s_agruparGrilla(p_str_idGrilla, p_str_campo) {
+    var l_elm = document.getElementById(p_str_idGrilla);
+    while (l_elm && !(l_elm.getAttribute && l_elm.getAttribute('data-url'))) { l_elm = l_elm.parentNode; }
+    if (!l_elm) { return; }
+    if (!l_elm.id) { l_elm.id = 'div_grilla_' + p_str_idGrilla; }
+    s_cargarEn(l_elm.id, l_elm.getAttribute('data-url') + '&p_str_grupo=' + encodeURIComponent(p_str_campo));
+}
+
+// Botones de cada fila de las grillas de documentos.
+function s_abrirInfoAdicional(p_str_id) {
+    s_cargarContenido('/Atributos/InfoAdicional?id_documento=' + p_str_id);
+}
+
+function s_edicionSOL(p_str_id) {
+    s_cargarContenido('/Samm/CrearSOL?id=' + p_str_id);
+}
+
+function cargarHistoricoEstados(p_str_id) {
+    s_cargarContenido('/MisSolicitudes/ConsultarEstadosDocumento?p_str_id=' + p_str_id);
+}
+
+function cargarHistoricoComentario(p_str_id) {
+    s_cargarContenido('/MisSolicitudes/ConsultarComentariosDocumento?p_str_id=' + p_str_id);
 }

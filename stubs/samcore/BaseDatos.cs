@@ -4,6 +4,7 @@ using System;
 using System.Configuration;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
@@ -209,7 +210,7 @@ namespace samcore
             {
                 string l_str_col = l_str_columna.Trim();
                 bool l_bol_simple = Regex.IsMatch(l_str_col, @"^[A-Za-z_][\w\.]*$|^\*$");
-                bool l_bol_conNombre = Regex.IsMatch(l_str_col, @"\bas\s+('[^']*'|\[[^\]]*\]|\w+)$", RegexOptions.IgnoreCase);
+                bool l_bol_conNombre = Regex.IsMatch(l_str_col, @"\bas\s+('[^']*'|\[[^\]]*\]|\w+)$|^(\w[\w\.]*|'[^']*')\s+\w+$", RegexOptions.IgnoreCase);
                 if (l_stb.Length > 0)
                 {
                     l_stb.Append(",");
@@ -245,6 +246,41 @@ namespace samcore
             }
             l_lst.Add(l_stb.ToString());
             return l_lst.ToArray();
+        }
+
+        /// <summary>
+        /// Crea el registro, o actualiza el que nombra "id", con las claves del JSON que son
+        /// columnas de la tabla. Devuelve el id; -1 si el id no existe.
+        /// </summary>
+        public static int f_int_guardarRegistro(string p_str_tabla, Newtonsoft.Json.Linq.JObject p_job)
+        {
+            System.Collections.Generic.List<string> l_lst_columnas = new System.Collections.Generic.List<string>();
+            System.Collections.Generic.List<object> l_lst_valores = new System.Collections.Generic.List<object>();
+            foreach (DataRow l_dtr in f_dtt_consultar("select name from pragma_table_info(@p0)", p_str_tabla).Rows)
+            {
+                string l_str_columna = l_dtr["name"].ToString();
+                if (l_str_columna != "id" && p_job[l_str_columna] != null)
+                {
+                    l_lst_columnas.Add(l_str_columna);
+                    string l_str_valor = p_job[l_str_columna].ToString();
+                    l_lst_valores.Add(l_str_columna.StartsWith("id_") && l_str_valor == "" ? null : l_str_valor);
+                }
+            }
+            string l_str_id = p_job["id"] == null ? "" : p_job["id"].ToString();
+            if (l_str_id != "" && l_str_id != "0")
+            {
+                l_lst_valores.Add(Convert.ToInt32(l_str_id));
+                if (f_obj_escalar("select id from " + p_str_tabla + " where id=@p0", l_lst_valores[l_lst_valores.Count - 1]) == null)
+                {
+                    return -1;
+                }
+                if (l_lst_columnas.Count > 0)
+                {
+                    f_int_ejecutar("update " + p_str_tabla + " set " + string.Join(", ", l_lst_columnas.Select((c, i) => c + "=@p" + i)) + " where id=@p" + l_lst_columnas.Count, l_lst_valores.ToArray());
+                }
+                return Convert.ToInt32(l_str_id);
+            }
+            return f_int_insertar("insert into " + p_str_tabla + " (" + string.Join(", ", l_lst_columnas) + ") values (" + string.Join(", ", l_lst_columnas.Select((c, i) => "@p" + i)) + ")", l_lst_valores.ToArray());
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
-// Stand-in for the maker's samcore document, attribute, equipment, failure, master-table,
-// integration and purchase types, written from the callers in src/. Not the maker's code.
-// Members whose job has not landed yet throw NotImplementedException.
+// Stand-in for the maker's samcore failure-analysis, master-table, state, integration and purchase
+// types, written from the callers in src/. Not the maker's code.
 using System;
 using System.Data;
 using Newtonsoft.Json.Linq;
@@ -8,195 +7,6 @@ using capadatos.samm_datos;
 
 namespace samcore
 {
-    /// <summary>
-    /// Consultas genericas sobre tablas y vistas.
-    /// </summary>
-    public class ConsultaBD
-    {
-        public DataTable f_dtt_consultaMaestros()
-        {
-            throw new NotImplementedException();
-        }
-
-        public DataTable f_dtt_datosXtabla(string p_str_tabla, string p_str_filtro, string p_str_campos, string p_str_eid)
-        {
-            return BaseDatos.f_dtt_consultarTabla(p_str_tabla, p_str_filtro, p_str_campos, "");
-        }
-
-        public int f_int_buscarValor(string p_str_campo, string p_str_valor, string p_str_tabla)
-        {
-            throw new NotImplementedException();
-        }
-
-        public string f_str_todasColumnas(string p_str_tabla, bool p_bol_todas)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public class Miscelanea
-    {
-        public static JObject f_job_generarRespuesta(int p_int_codigo, string p_str_id, string p_str_mensaje, string p_str_traza)
-        {
-            throw new NotImplementedException();
-        }
-
-        public JArray f_jar_listarCamposXTabla(string p_str_tabla)
-        {
-            throw new NotImplementedException();
-        }
-
-        public string fp_nomTabla(string p_str_entidad)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public class Correo
-    {
-        public static bool f_bol_tienaReglaXEstado(int p_int_estado, string p_str_eid)
-        {
-            throw new NotImplementedException();
-        }
-
-        public static DataTable f_dtt_obtenerCorreos(int p_int_documento, int p_int_usuario, string p_str_eid)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public interface IArchivo
-    {
-        DataTable f_dtt_obtenerArchivoBase64(string p_str_ruta, string p_str_tabla, int p_int_registro, bool p_bol_principal);
-    }
-
-    public class FabricaArchivo : IArchivo
-    {
-        public static IArchivo f_obj_obtenerArchivo()
-        {
-            return new FabricaArchivo();
-        }
-
-        public static Utilitario.Archivo.ITipoArchivo f_obj_obtenerTipoArchivo(int p_int_usuario, string p_str_eid, string p_str_licencia)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DataTable f_dtt_obtenerArchivoBase64(string p_str_ruta, string p_str_tabla, int p_int_registro, bool p_bol_principal)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public interface IAtributo
-    {
-        JArray f_jar_listarAtributosDependientes(int p_int_opcionPadre, int p_int_documento);
-        JArray f_jar_listarAtributosXSubtipoDocumento(int p_int_subtipo);
-        JArray f_jar_obtenerAtributosxIdDocumento(int p_int_documento, ref string p_str_documento);
-        JArray f_jar_obtenerConfiguracionInfoAdicional(int p_int_documento, ref string p_str_documento);
-        string f_str_crearAtributosDocumento(int p_int_documento, JArray p_jar_atributos);
-    }
-
-    public class FabricaAtributo
-    {
-        public static IAtributo f_obj_obtenerAtributo(int p_int_usuario, string p_str_eid, string p_str_licencia)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public interface IDocumentoServicio
-    {
-        bool f_bol_subtipoconfigurdoXUsuario(int p_int_perfil, string p_str_tabla);
-        int f_int_obtenerSubtipoXUsuario(int p_int_perfil, string p_str_tabla);
-        string f_str_obtenerSubtipoXPerfil(int p_int_perfil, string p_str_tabla);
-        DateTime f_dat_obtenerFechaLimite(int p_int_prioridad, DateTime p_dat_fecha);
-    }
-
-    public interface IDocumentoSolicitud
-    {
-        DataTable f_dtt_obtenerMisSolicitudes();
-        string f_str_crearSolicitud(JObject p_job_documento, out doc_documento_solicitud p_obj_solicitud);
-        DataTable f_dtt_consultarSolicitud(string p_str_filtro, string p_str_campos, string p_str_orden, string p_str_eid);
-    }
-
-    public interface IDocumentoOrdenTrabajo
-    {
-        string f_str_crearOT(JObject p_job_documento, out doc_documento_ot p_obj_ot);
-    }
-
-    public interface IDocumentoOrdenCompra
-    {
-        string f_str_crearOrdenCompra(JObject p_job_documento, out doc_documento_ordenCompra p_obj_ordenCompra);
-    }
-
-    public class FabricaDocumentos
-    {
-        public static IDocumentoServicio obtenerDocumentoServicio(int p_int_usuario, string p_str_eid, string p_str_licencia)
-        {
-            throw new NotImplementedException();
-        }
-
-        public static IDocumentoSolicitud obtenerSolicitud(int p_int_usuario, string p_str_eid, string p_str_licencia)
-        {
-            throw new NotImplementedException();
-        }
-
-        public static IDocumentoOrdenTrabajo obtenerOrdenTrabajo(int p_int_usuario, string p_str_eid, string p_str_licencia)
-        {
-            throw new NotImplementedException();
-        }
-
-        public static IDocumentoOrdenCompra obtenerDocumentoOrdenCompra(int p_int_usuario, string p_str_eid, string p_str_licencia)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public interface ISubtipoDocumento
-    {
-        bool f_bol_cargarSolicitante(int p_int_subtipo);
-    }
-
-    public class FabricaSubtipoDocumento
-    {
-        public static ISubtipoDocumento f_obj_obtenerSubtipoDocumento(int p_int_usuario, string p_str_eid)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public interface IComentario
-    {
-        string f_str_crearComentario(string p_str_json);
-        DataTable f_dtt_ObtenerUltimoComentarioAbierto(int p_int_documento);
-        DataTable f_dtt_obtenerComentariosXDocumento(int p_int_documento);
-    }
-
-    public class FabricaComentario
-    {
-        public static IComentario f_str_crearComentario(int p_int_usuario, string p_str_eid)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public interface IEquipo
-    {
-        DataTable f_dta_ConsultarEquipo(string p_str_filtro, string p_str_orden, string p_str_campos, string p_str_eid);
-        DataTable f_dtt_ConsultarInfoBasicaEquipo(int p_int_equipo);
-        DataTable f_dtt_datosComponentesEquipo(int p_int_equipo);
-        DataTable f_dtt_planesMttoEquipo(int p_int_equipo);
-    }
-
-    public class FabricaEquipo
-    {
-        public static IEquipo f_str_CrearEquipo(int p_int_usuario, string p_str_eid, string p_str_licencia)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
     public interface IAnalisisFalla
     {
         DataTable f_dtt_obtenerAnalisisFalla(int p_int_catalogoEquipo);
@@ -214,12 +24,90 @@ namespace samcore
     {
         public static IAnalisisFalla obtenerAnalisisFalla(int p_int_usuario, string p_str_eid, string p_str_licencia)
         {
-            throw new NotImplementedException();
+            return new Falla();
         }
 
         public static IFalla obtenerFalla(int p_int_usuario, string p_str_eid, string p_str_licencia)
         {
-            throw new NotImplementedException();
+            return new Falla();
+        }
+    }
+
+    /// <summary>
+    /// Fallas por catalogo de equipo (equ_falla) y sus analisis (equ_analisisFalla).
+    /// </summary>
+    public class Falla : IAnalisisFalla, IFalla
+    {
+        /// <summary>
+        /// Analisis de las fallas del catalogo; una falla sin analisis sale con id vacio.
+        /// </summary>
+        public DataTable f_dtt_obtenerAnalisisFalla(int p_int_catalogoEquipo)
+        {
+            return BaseDatos.f_dtt_consultar("select a.id, f.falla, f.id as id_falla, a.causa, a.efecto, a.solucion from equ_falla f"
+                + " left join equ_analisisFalla a on a.id_falla = f.id where f.id_catalogoEquipo=@p0 and f.active=1 order by f.id, a.id", p_int_catalogoEquipo);
+        }
+
+        public string f_str_crearAnalisisFalla(JObject p_job_analisis, out equ_analisisFalla p_obj_analisis)
+        {
+            p_obj_analisis = new equ_analisisFalla();
+            if (BaseDatos.f_obj_escalar("select id from equ_falla where id=@p0", (int?)p_job_analisis["id_falla"]) == null)
+            {
+                return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "fallaNoExiste");
+            }
+            p_job_analisis.Remove("id");
+            p_obj_analisis.a_int_id = BaseDatos.f_int_guardarRegistro("equ_analisisFalla", p_job_analisis);
+            return "ok|" + p_obj_analisis.a_int_id;
+        }
+
+        public string f_str_actualizarAnalisisFalla(JObject p_job_analisis, out equ_analisisFalla p_obj_analisis)
+        {
+            p_obj_analisis = new equ_analisisFalla();
+            p_obj_analisis.a_int_id = BaseDatos.f_int_guardarRegistro("equ_analisisFalla", p_job_analisis);
+            return p_obj_analisis.a_int_id > 0 ? "ok|" + p_obj_analisis.a_int_id : "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste");
+        }
+
+        public bool f_bol_eliminarAnalisisFalla(int p_int_id, out string p_str_mensaje)
+        {
+            bool l_bol = BaseDatos.f_int_ejecutar("delete from equ_analisisFalla where id=@p0", p_int_id) > 0;
+            p_str_mensaje = l_bol ? "ok|" + p_int_id : "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste");
+            return l_bol;
+        }
+
+        public string f_str_crearFalla(JObject p_job_falla, out equ_falla p_obj_falla)
+        {
+            p_obj_falla = new equ_falla();
+            if (string.IsNullOrEmpty((string)p_job_falla["falla"]))
+            {
+                return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "fallaSinNombre");
+            }
+            p_job_falla.Remove("id");
+            p_obj_falla.a_int_id = BaseDatos.f_int_guardarRegistro("equ_falla", p_job_falla);
+            return "ok|" + p_obj_falla.a_int_id;
+        }
+    }
+
+    /// <summary>
+    /// Consulta, guardado y borrado de los maestros, con la respuesta de Miscelanea.
+    /// </summary>
+    internal static class Maestro
+    {
+        public static DataTable f_dtt_consultar(string p_str_tabla, string p_str_filtro, string p_str_campos)
+        {
+            return BaseDatos.f_dtt_consultarTabla(p_str_tabla, p_str_filtro, p_str_campos, "id");
+        }
+
+        public static JObject f_job_guardar(string p_str_tabla, string p_str_json)
+        {
+            int l_int_id = BaseDatos.f_int_guardarRegistro(p_str_tabla, JObject.Parse(p_str_json));
+            return l_int_id > 0 ? Miscelanea.f_job_generarRespuesta(1, l_int_id.ToString(), Aplicacion.f_str_textoRecurso("res_mensajes", "registroGuardado"), "")
+                : Miscelanea.f_job_generarRespuesta(0, "", Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste"), "");
+        }
+
+        public static JObject f_job_eliminar(string p_str_tabla, int p_int_id)
+        {
+            return BaseDatos.f_int_ejecutar("delete from " + p_str_tabla + " where id=@p0", p_int_id) > 0
+                ? Miscelanea.f_job_generarRespuesta(1, p_int_id.ToString(), Aplicacion.f_str_textoRecurso("res_mensajes", "registroEliminado"), "")
+                : Miscelanea.f_job_generarRespuesta(0, p_int_id.ToString(), Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste"), "");
         }
     }
 }
@@ -231,6 +119,27 @@ namespace samcore.Utilitario.Archivo
         DataTable f_dtt_consularTipoArchivo(string p_str_filtro, string p_str_campos);
         JObject f_obj_crearTipoArchivo(string p_str_json);
         JObject f_obj_eliminarTipoArchivo(int p_int_id);
+    }
+
+    /// <summary>
+    /// Maestro de tipos de archivo (tabla gen_tipoarchivo).
+    /// </summary>
+    public class TipoArchivo : ITipoArchivo
+    {
+        public DataTable f_dtt_consularTipoArchivo(string p_str_filtro, string p_str_campos)
+        {
+            return Maestro.f_dtt_consultar("gen_tipoarchivo", p_str_filtro, p_str_campos);
+        }
+
+        public JObject f_obj_crearTipoArchivo(string p_str_json)
+        {
+            return Maestro.f_job_guardar("gen_tipoarchivo", p_str_json);
+        }
+
+        public JObject f_obj_eliminarTipoArchivo(int p_int_id)
+        {
+            return Maestro.f_job_eliminar("gen_tipoarchivo", p_int_id);
+        }
     }
 }
 
@@ -252,7 +161,28 @@ namespace samcore.Utilitario
         {
             public static ITipoPendiente f_obj_obtenerTipoPendiente(int p_int_usuario, string p_str_eid, string p_str_licencia)
             {
-                throw new NotImplementedException();
+                return new TipoPendiente();
+            }
+        }
+
+        /// <summary>
+        /// Maestro de tipos de pendiente (tabla doc_tipopendiente).
+        /// </summary>
+        public class TipoPendiente : ITipoPendiente
+        {
+            public DataTable f_dtt_consularTipoPendiente(string p_str_filtro, string p_str_campos)
+            {
+                return Maestro.f_dtt_consultar("doc_tipopendiente", p_str_filtro, p_str_campos);
+            }
+
+            public JObject f_obj_crearTipoPendiente(string p_str_json)
+            {
+                return Maestro.f_job_guardar("doc_tipopendiente", p_str_json);
+            }
+
+            public JObject f_obj_eliminarTipoPendiente(int p_int_id)
+            {
+                return Maestro.f_job_eliminar("doc_tipopendiente", p_int_id);
             }
         }
 
@@ -268,24 +198,103 @@ namespace samcore.Utilitario
         {
             public static IEstadoTipoDocumento f_obj_obtenerEstadoTipoDocumento(int p_int_usuario, string p_str_eid)
             {
-                throw new NotImplementedException();
+                return new EstadoTipoDocumento();
             }
         }
-}
+
+        /// <summary>
+        /// Estados de los documentos, sus transiciones permitidas, motivos e historial.
+        /// </summary>
+        public class EstadoTipoDocumento : IEstadoTipoDocumento
+        {
+            /// <summary>
+            /// Estados a los que puede pasar el documento desde su estado actual.
+            /// </summary>
+            public DataTable f_dtt_obtenerEstadosDestino(int p_int_documento)
+            {
+                return BaseDatos.f_dtt_consultar("select e.estadoTipoDocumento, e.id from doc_documento d join doc_transicionEstado t on t.id_estadoOrigen = d.id_estadoTipoDocumento"
+                    + " join doc_estadoTipoDocumento e on e.id = t.id_estadoDestino where d.id=@p0 and e.active=1 order by e.id", p_int_documento);
+            }
+
+            public doc_estadoTipoDocumento f_obj_obtenerEstadoDocumento(int p_int_estado, int p_int_usuario)
+            {
+                return new doc_estadoTipoDocumento(p_int_estado, p_int_usuario);
+            }
+
+            public DataTable f_dtt_obtenerMotivosXEstado(int p_int_estado)
+            {
+                return BaseDatos.f_dtt_consultar("select motivoestado, id from doc_motivoestado where id_estadoTipoDocumento=@p0 and active=1 order by id", p_int_estado);
+            }
+
+            /// <summary>
+            /// Historial de estados del documento, del mas antiguo al mas reciente.
+            /// </summary>
+            public DataTable f_dtt_obtenerEstadosXDocumento(int p_int_documento)
+            {
+                return BaseDatos.f_dtt_consultar("select h.id, e.estadoTipoDocumento, h.notas, u.nombre as usuario, h.fecha from doc_documento_estadoTipoDocumento h"
+                    + " join doc_estadoTipoDocumento e on e.id = h.id_estadoTipoDocumento left join seg_usuario u on u.id = h.id_usuario where h.id_documento=@p0 order by h.fecha, h.id", p_int_documento);
+            }
+        }
+    }
 }
 
 namespace samcore.Comercial
 {
+    /// <summary>
+    /// Ordenes de compra (doc_documento con sus items en doc_itemDocumento).
+    /// </summary>
+    public class DocumentoOrdenCompra : DocumentoBase, IDocumentoOrdenCompra
+    {
+        public DocumentoOrdenCompra(int p_int_usuario) : base(p_int_usuario)
+        {
+        }
+
+        public string f_str_crearOrdenCompra(JObject p_job_documento, out doc_documento_ordenCompra p_obj_ordenCompra)
+        {
+            int l_int_id, l_int_numero;
+            string l_str_prefijo;
+            p_obj_ordenCompra = new doc_documento_ordenCompra();
+            JArray l_jar_items = p_job_documento["doc_itemDocumento"] as JArray;
+            if (l_jar_items == null || l_jar_items.Count == 0)
+            {
+                return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "ordenSinItems");
+            }
+            p_job_documento.Remove("id");
+            string l_str_respuesta = f_str_guardar("doc_documento.ordenCompra", p_job_documento, out l_int_id, out l_str_prefijo, out l_int_numero);
+            if (l_int_id > 0)
+            {
+                foreach (JObject l_job_item in l_jar_items)
+                {
+                    BaseDatos.f_int_ejecutar("insert into doc_itemDocumento (id_documento, id_catalogo, costoEjecutado) values (@p0, @p1, @p2)",
+                        l_int_id, (int)l_job_item["id_catalogo"], (double)l_job_item["costoEjecutado"]);
+                }
+            }
+            p_obj_ordenCompra.a_int_id = l_int_id;
+            p_obj_ordenCompra.a_str_prefijo = l_str_prefijo;
+            p_obj_ordenCompra.a_int_documento_numero = l_int_numero;
+            return l_str_respuesta;
+        }
+    }
+
     public interface IAsistenteCompras
     {
         DataTable f_dtt_obtenerComprasSugeridas();
     }
 
-    public class FabricaAsistenteCompras
+    public class FabricaAsistenteCompras : IAsistenteCompras
     {
         public static IAsistenteCompras obtenerAsistenteCompras(int p_int_usuario, string p_str_eid, string p_str_licencia)
         {
-            throw new NotImplementedException();
+            return new FabricaAsistenteCompras();
+        }
+
+        /// <summary>
+        /// Productos sugeridos para compra con cada proveedor que los ofrece y su costo.
+        /// </summary>
+        public DataTable f_dtt_obtenerComprasSugeridas()
+        {
+            return BaseDatos.f_dtt_consultar("select c.id_producto, p.catalogo as producto, c.id_proveedor, t.tercero as proveedor, c.costo, c.observaciones from com_compraSugerida c"
+                + " join inv_catalogo p on p.id = c.id_producto join ter_tercero t on t.id = c.id_proveedor where c.active=1 order by c.id_producto, c.costo");
         }
     }
 }
@@ -324,22 +333,115 @@ namespace samcore.Sincronizador
     {
         public static ISistemaIntegracion f_obj_obtenerSistema(int p_int_usuario, string p_str_eid, string p_str_licencia)
         {
-            throw new NotImplementedException();
+            return new Integracion();
         }
 
         public static IPuntoIntegracion f_obj_obtenerPuntoIntegracion(int p_int_usuario, string p_str_eid, string p_str_licencia)
         {
-            throw new NotImplementedException();
+            return new Integracion();
         }
 
         public static ICampoIntegracion f_obj_obtenerCampoIntegracion(int p_int_usuario, string p_str_eid, string p_str_licencia)
         {
-            throw new NotImplementedException();
+            return new Integracion();
         }
 
         public static IEstadoIntegracion f_obj_obtenerEstadoIntegracion(int p_int_usuario, string p_str_eid, string p_str_licencia)
         {
-            throw new NotImplementedException();
+            return new Integracion();
+        }
+    }
+
+    /// <summary>
+    /// Sistemas de integracion, sus puntos, campos y estados (tablas syn_*). Guardar crea o
+    /// actualiza por "id" y responde ok|id; eliminar responde ok|id o error|mensaje.
+    /// </summary>
+    public class Integracion : ISistemaIntegracion, IPuntoIntegracion, ICampoIntegracion, IEstadoIntegracion
+    {
+        private static string fp_str_guardar(string p_str_tabla, JObject p_job, out int p_int_id)
+        {
+            p_int_id = BaseDatos.f_int_guardarRegistro(p_str_tabla, p_job);
+            return p_int_id > 0 ? "ok|" + p_int_id : "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste");
+        }
+
+        private static string fp_str_eliminar(string p_str_tabla, int p_int_id)
+        {
+            return BaseDatos.f_int_ejecutar("delete from " + p_str_tabla + " where id=@p0", p_int_id) > 0 ? "ok|" + p_int_id : "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste");
+        }
+
+        public DataTable f_dtt_consultarSistemaIntegracion(string p_str_filtro, string p_str_campos, string p_str_orden)
+        {
+            return BaseDatos.f_dtt_consultarTabla("syn_sistemaIntegrar", p_str_filtro, p_str_campos, p_str_orden);
+        }
+
+        public string f_str_guardarSistemaIntegracion(JObject p_job_sistema, out syn_sistemaIntegrar p_obj_sistema)
+        {
+            p_obj_sistema = new syn_sistemaIntegrar();
+            return fp_str_guardar("syn_sistemaIntegrar", p_job_sistema, out p_obj_sistema.a_int_id);
+        }
+
+        /// <summary>
+        /// Borra el sistema con sus puntos, y los campos y estados de esos puntos.
+        /// </summary>
+        public string f_str_eliminarSistemaIntegracion(int p_int_id)
+        {
+            BaseDatos.f_int_ejecutar("delete from syn_campoIntegracion where id_puntoIntegracion in (select id from syn_puntoIntegracion where id_sistemaIntegrar=@p0)", p_int_id);
+            BaseDatos.f_int_ejecutar("delete from syn_puntoIntegracion_estadoTipoDocumento where id_puntoIntegracion in (select id from syn_puntoIntegracion where id_sistemaIntegrar=@p0)", p_int_id);
+            BaseDatos.f_int_ejecutar("delete from syn_puntoIntegracion where id_sistemaIntegrar=@p0", p_int_id);
+            return fp_str_eliminar("syn_sistemaIntegrar", p_int_id);
+        }
+
+        public DataTable f_dtt_consultarPuntosIntegracion(string p_str_filtro, string p_str_campos, string p_str_orden)
+        {
+            return BaseDatos.f_dtt_consultarTabla("syn_puntoIntegracion", p_str_filtro, p_str_campos, p_str_orden);
+        }
+
+        public string f_str_guardarPuntoIntegracion(JObject p_job_punto, out syn_puntoIntegracion p_obj_punto)
+        {
+            p_obj_punto = new syn_puntoIntegracion();
+            return fp_str_guardar("syn_puntoIntegracion", p_job_punto, out p_obj_punto.a_int_id);
+        }
+
+        /// <summary>
+        /// Borra el punto con sus campos y estados.
+        /// </summary>
+        public string f_str_eliminarPuntoIntegracion(int p_int_id)
+        {
+            BaseDatos.f_int_ejecutar("delete from syn_campoIntegracion where id_puntoIntegracion=@p0", p_int_id);
+            BaseDatos.f_int_ejecutar("delete from syn_puntoIntegracion_estadoTipoDocumento where id_puntoIntegracion=@p0", p_int_id);
+            return fp_str_eliminar("syn_puntoIntegracion", p_int_id);
+        }
+
+        public DataTable f_dtt_consultarCampoIntegracion(string p_str_filtro, string p_str_campos, string p_str_orden)
+        {
+            return BaseDatos.f_dtt_consultarTabla("syn_campoIntegracion_consulta", p_str_filtro, p_str_campos, p_str_orden);
+        }
+
+        public string f_str_guardarCampoIntegracion(JObject p_job_campo, out syn_campoIntegracion p_obj_campo)
+        {
+            p_obj_campo = new syn_campoIntegracion();
+            return fp_str_guardar("syn_campoIntegracion", p_job_campo, out p_obj_campo.a_int_id);
+        }
+
+        public string f_str_eliminarCampoIntegracion(int p_int_id)
+        {
+            return fp_str_eliminar("syn_campoIntegracion", p_int_id);
+        }
+
+        public DataTable f_dtt_consultarEstadoIntegracion(string p_str_filtro, string p_str_campos, string p_str_orden)
+        {
+            return BaseDatos.f_dtt_consultarTabla("syn_puntoIntegracion_estadoTipoDocumento_consulta", p_str_filtro, p_str_campos, p_str_orden);
+        }
+
+        public string f_str_guardarEstadoIntegracion(JObject p_job_estado, out syn_puntoIntegracion_estadoTipoDocumento p_obj_estado)
+        {
+            p_obj_estado = new syn_puntoIntegracion_estadoTipoDocumento();
+            return fp_str_guardar("syn_puntoIntegracion_estadoTipoDocumento", p_job_estado, out p_obj_estado.a_int_id);
+        }
+
+        public string f_str_eliminarEstadoIntegracion(int p_int_id)
+        {
+            return fp_str_eliminar("syn_puntoIntegracion_estadoTipoDocumento", p_int_id);
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the maker's capadatos entities, written from the callers in src/. Not the maker's code.
 using System;
+using System.Data;
 
 namespace capadatos
 {
@@ -7,6 +8,22 @@ namespace capadatos
 
 namespace capadatos.samm_datos
 {
+    /// <summary>
+    /// Carga la fila de una entidad por su id.
+    /// </summary>
+    internal static class Registro
+    {
+        public static DataRow f_dtr_cargar(string p_str_tabla, int p_int_id)
+        {
+            DataTable l_dtt = samcore.BaseDatos.f_dtt_consultar("select * from " + p_str_tabla + " where id=@p0", p_int_id);
+            if (l_dtt.Rows.Count == 0)
+            {
+                throw new ArgumentException(p_str_tabla + " " + p_int_id + " no existe");
+            }
+            return l_dtt.Rows[0];
+        }
+    }
+
     public class doc_documento
     {
         public string a_str_prefijo;
@@ -14,7 +31,9 @@ namespace capadatos.samm_datos
 
         public doc_documento(int p_int_id, int p_int_usuario)
         {
-            throw new NotImplementedException();
+            DataRow l_dtr = Registro.f_dtr_cargar("doc_documento", p_int_id);
+            a_str_prefijo = l_dtr["prefijo"].ToString();
+            a_int_documento_numero = Convert.ToInt32(l_dtr["documento_numero"]);
         }
     }
 
@@ -27,7 +46,11 @@ namespace capadatos.samm_datos
 
         public doc_estadoTipoDocumento(int p_int_id, int p_int_usuario)
         {
-            throw new NotImplementedException();
+            DataRow l_dtr = Registro.f_dtr_cargar("doc_estadoTipoDocumento", p_int_id);
+            a_str_estadoTipoDocumento = l_dtr["estadoTipoDocumento"].ToString();
+            a_str_estadoTipoDocumento_codigo = l_dtr["codigo"].ToString();
+            a_bol_observacionesObligatorio = Convert.ToBoolean(l_dtr["observacionesObligatorio"]);
+            a_bol_motivoObligatorio = Convert.ToBoolean(l_dtr["motivoObligatorio"]);
         }
     }
 
@@ -37,7 +60,7 @@ namespace capadatos.samm_datos
 
         public doc_motivoestado(int p_int_id, int p_int_usuario)
         {
-            throw new NotImplementedException();
+            a_str_motivoestado_codigo = Registro.f_dtr_cargar("doc_motivoestado", p_int_id)["codigo"].ToString();
         }
     }
 
@@ -73,33 +96,45 @@ namespace capadatos.samm_datos
 
     public class doc_documento_solicitud
     {
+        public int a_int_id;
+        public string a_str_prefijo;
+        public int a_int_documento_numero;
     }
 
     public class doc_documento_ot
     {
+        public int a_int_id;
+        public string a_str_prefijo;
+        public int a_int_documento_numero;
     }
 
     public class equ_analisisFalla
     {
+        public int a_int_id;
     }
 
     public class equ_falla
     {
+        public int a_int_id;
     }
 
     public class syn_sistemaIntegrar
     {
+        public int a_int_id;
     }
 
     public class syn_puntoIntegracion
     {
+        public int a_int_id;
     }
 
     public class syn_campoIntegracion
     {
+        public int a_int_id;
     }
 
     public class syn_puntoIntegracion_estadoTipoDocumento
     {
+        public int a_int_id;
     }
 }

@@ -25,7 +25,7 @@ namespace Sammmvc.Tests
             Raiz = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
             string l_str_run = Path.Combine(Path.GetTempPath(), "sammtest-" + Guid.NewGuid().ToString("N"));
             Bd = Path.Combine(l_str_run, "samm.db");
-            ProcessStartInfo l_psi = new ProcessStartInfo("setsid", Path.Combine(Raiz, "run.sh")) { UseShellExecute = false };
+            ProcessStartInfo l_psi = new ProcessStartInfo(Path.Combine(Raiz, "run.sh")) { UseShellExecute = false };
             l_psi.EnvironmentVariables["PORT"] = Puerto.ToString();
             l_psi.EnvironmentVariables["API_PORT"] = "18081";
             l_psi.EnvironmentVariables["FCGI_PORT"] = "19000";
@@ -65,7 +65,7 @@ namespace Sammmvc.Tests
 
         public void Dispose()
         {
-            Process.Start("kill", "-TERM -" + t_prc.Id).WaitForExit();
+            Process.Start("kill", "-TERM " + t_prc.Id).WaitForExit();
             t_prc.WaitForExit(10000);
         }
     }

@@ -132,7 +132,7 @@ namespace Sammmvc.App_Start.Controles {
 
             HtmlGenericControl hgc_div = new HtmlGenericControl("div");
             hgc_div.Attributes.Add("class", "col input-field s11");
-            HtmlInputGenericControl hig_txt = new HtmlInputGenericControl();
+            HtmlInputText hig_txt = new HtmlInputText();
             hig_txt.Attributes.Add("class", (p_bol_dependiente ? "autocomplete atributos" : "autocomplete"));
             hig_txt.Attributes.Add("type", "text");
             hig_txt.ID = "txt_" + p_str_id;
