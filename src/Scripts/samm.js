@@ -110,7 +110,74 @@ function s_seleccionarValor(p_str_id, p_str_valor, p_txt) {
         s_cargarContenido('/MisSolicitudes/CargarCambioEstado?p_str_idEstado=' + p_str_valor + '&p_str_idDocumento=' + p_str_id.substring(11));
     } else if (/_grupo$/.test(p_str_id)) {
         s_agruparGrilla(p_str_id.substring(0, p_str_id.length - 6), p_str_valor);
+    } else if (p_str_id === 'id_subtipoDocumento') {
+        s_cargarEn('div_atributos', '/Samm/ObtenerAtributosXSubtipo?p_str_idSubtipo=' + p_str_valor);
+        s_peticion('GET', '/Samm/ObtenerDatosSolicitanteAutenticado?p_str_subitpo=' + p_str_valor, null, null, function (p_str_datos) {
+            if (!p_str_datos) { return; }
+            var l_job = JSON.parse(p_str_datos);
+            for (var l_str_campo in l_job) {
+                if (document.getElementById(l_str_campo)) { document.getElementById(l_str_campo).value = l_job[l_str_campo]; }
+            }
+        });
+    } else if (p_str_id === 'id_prioridad') {
+        s_peticion('GET', '/Samm/ObtenerFechaLimite?p_str_idPrioridad=' + p_str_valor + '&p_str_fecha=', null, null, function (p_str_fecha) {
+            if (document.getElementById('fechaLimite')) { document.getElementById('fechaLimite').value = p_str_fecha; }
+        });
+    } else if (p_txt.classList.contains('atributos')) {
+        var l_hdd_documento = document.getElementById('id');
+        s_cargarEn('div_' + p_str_id, '/Samm/ObtenerControlesDependientes?p_str_idOpcionPadre=' + p_str_valor + '&p_str_documento=' + (l_hdd_documento ? l_hdd_documento.value : ''));
     }
+}
+
+// Valor por defecto elegido en el menu de un campo: busqueda (oculto + texto) o caja de texto.
+function s_asignarValorDefecto(p_str_idControl, p_str_id, p_str_texto) {
+    var l_elm = document.getElementById(p_str_idControl);
+    var l_txt = document.getElementById('txt_' + p_str_idControl);
+    if (l_txt) {
+        l_elm.value = p_str_id;
+        l_txt.value = p_str_texto;
+    } else {
+        l_elm.value = p_str_texto;
+    }
+}
+
+// Valores de los campos de un contenedor: id del campo como clave; los atributos (atr_N) van en
+// "atributos" como {id, valor}.
+function fp_job_recogerCampos(p_str_idContenedor) {
+    var l_job = { atributos: [] };
+    var l_arr = document.getElementById(p_str_idContenedor).querySelectorAll('input, textarea, select');
+    for (var i = 0; i < l_arr.length; i++) {
+        var l_elm = l_arr[i];
+        if (!l_elm.id || l_elm.type === 'file' || l_elm.type === 'radio' || /_coleccion$/.test(l_elm.id) || (l_elm.classList.contains('autocomplete') && l_elm.id.indexOf('txt_') === 0)) { continue; }
+        var l_str_valor = l_elm.value;
+        if (l_elm.type === 'checkbox') { l_str_valor = l_elm.checked ? '1' : '0'; }
+        if (l_elm.multiple) {
+            l_str_valor = [];
+            for (var j = 0; j < l_elm.options.length; j++) { if (l_elm.options[j].selected) { l_str_valor.push(l_elm.options[j].value); } }
+            l_str_valor = l_str_valor.join(',');
+        }
+        if (l_elm.id.indexOf('atr_') === 0) { l_job.atributos.push({ id: l_elm.id, valor: l_str_valor }); } else { l_job[l_elm.id] = l_str_valor; }
+    }
+    return l_job;
+}
+
+// Un documento nuevo con el subtipo ya elegido carga sus atributos y el solicitante.
+function s_iniciarFormularioDocumento() {
+    var l_hdd_subtipo = document.getElementById('id_subtipoDocumento');
+    if (l_hdd_subtipo && l_hdd_subtipo.value && document.getElementById('id').value === '0') {
+        s_seleccionarValor('id_subtipoDocumento', l_hdd_subtipo.value, document.getElementById('txt_id_subtipoDocumento'));
+    }
+}
+
+// Guarda una solicitud u orden de trabajo y muestra la respuesta.
+function s_guardarDocumento(p_str_url, p_str_idContenedor) {
+    s_postJson(p_str_url, fp_job_recogerCampos(p_str_idContenedor), function (p_str_texto) {
+        var l_str_respuesta = JSON.parse(p_str_texto);
+        document.getElementById('lbl_respuestaDocumento').textContent = l_str_respuesta;
+        if (l_str_respuesta.indexOf('ok|') === 0 && document.getElementById('div_misSolicitudes')) {
+            s_cargarEn('div_misSolicitudes', '/MisSolicitudes/ObtenerMisSolicitudes');
+        }
+    });
 }
 
 // Vuelve a cargar una grilla agrupada por una columna; el contenedor con data-url la sirve.

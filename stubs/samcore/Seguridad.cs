@@ -220,9 +220,20 @@ namespace samcore
                 + " join seg_perfil_funcionalidad p on p.id_funcionalidad=f.id join seg_usuario u on u.id_perfil=p.id_perfil where u.id=@p0", t_int_usuario);
         }
 
+        /// <summary>
+        /// Datos del usuario autenticado para los campos del solicitante.
+        /// </summary>
         public JObject f_job_ObtenerDatosSolicitanteAutenticado()
         {
-            throw new NotImplementedException();
+            DataTable l_dtt = BaseDatos.f_dtt_consultar("select u.nombre, u.correo, t.telefono from seg_usuario u left join ter_tercero t on t.id = u.id_tercero where u.id=@p0", t_int_usuario);
+            JObject l_job = new JObject();
+            if (l_dtt.Rows.Count > 0)
+            {
+                l_job.Add("nombreSolicitante", l_dtt.Rows[0]["nombre"].ToString());
+                l_job.Add("correoSolicitante", l_dtt.Rows[0]["correo"].ToString());
+                l_job.Add("telefonoSolicitante", l_dtt.Rows[0]["telefono"].ToString());
+            }
+            return l_job;
         }
     }
 }

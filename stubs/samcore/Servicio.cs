@@ -131,7 +131,7 @@ namespace samcore
     {
         protected readonly int t_int_usuario;
         private static readonly string[] t_arr_campos = { "id_tercero_cliente", "id_sucursal", "id_equipo", "id_prioridad", "id_usuario_asignado", "descripcion",
-            "fechaLimite", "nombreSolicitante", "telefonoSolicitante", "correoSolicitante", "id_tercero_proveedor" };
+            "fechaLimite", "nombreSolicitante", "telefonoSolicitante", "correoSolicitante", "id_tercero_proveedor", "esUrgente", "horasEstimadas" };
 
         protected DocumentoBase(int p_int_usuario)
         {
@@ -169,6 +169,13 @@ namespace samcore
             }
             else
             {
+                foreach (DataRow l_dtr in BaseDatos.f_dtt_consultar("select campo, item from gen_campo where tabla=@p0 and obligatorio=1 order by orden", p_str_tabla).Rows)
+                {
+                    if (fp_obj_valor(p_job, l_dtr["campo"].ToString()) == DBNull.Value)
+                    {
+                        return "error|" + string.Format(Aplicacion.f_str_textoRecurso("res_mensajes", "campoObligatorio"), l_dtr["item"]);
+                    }
+                }
                 object l_obj_subtipo = fp_obj_valor(p_job, "id_subtipoDocumento");
                 DataTable l_dtt_subtipo = BaseDatos.f_dtt_consultar("select s.prefijo, (select e.id from doc_estadoTipoDocumento e where e.id_subtipoDocumento = s.id and e.inicial=1 order by e.id limit 1) as estado"
                     + " from doc_subtipoDocumento s where s.id=@p0 and s.tabla=@p1 and s.active=1", l_obj_subtipo, p_str_tabla);

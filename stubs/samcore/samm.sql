@@ -78,15 +78,15 @@ create view equ_equipo_consulta as select e.id, e.equipo, e.codigo as equipo_cod
 -- Documents (requests, work orders, purchase orders) and their views.
 create table doc_documento (id integer primary key, tabla text, prefijo text, documento_numero integer, id_subtipoDocumento integer, id_estadoTipoDocumento integer,
   id_tercero_cliente integer, id_sucursal integer, id_equipo integer, id_prioridad integer, id_usuario_asignado integer, descripcion text, fechaLimite text,
-  nombreSolicitante text, telefonoSolicitante text, correoSolicitante text, id_tercero_proveedor integer, id_usuario_creo integer, fechacreacion text default current_timestamp, active integer default 1);
-insert into doc_documento values (1, 'doc_documento.solicitud', 'SOL', 1, 1, 1, 1, 1, 1, 1, null, 'El compresor hace ruido al arrancar', '2026-12-14', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 2, '2026-12-01 08:00:00', 1);
-insert into doc_documento values (2, 'doc_documento.solicitud', 'SOL', 2, 1, 2, 1, 2, 2, 2, 1, 'La bomba no arranca', '2026-12-16', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 2, '2026-12-02 09:30:00', 1);
-insert into doc_documento values (3, 'doc_documento.solicitud', 'SOL', 3, 1, 3, 1, 1, 1, 3, 1, 'Cambio de filtro', '2026-12-09', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 2, '2026-12-02 10:00:00', 1);
-insert into doc_documento values (4, 'doc_documento.solicitud', 'SG', 1, 2, 5, 1, 2, 2, 2, null, 'Garantia de la bomba', '2026-12-18', 'Tatiana Tecnica', '3004445566', 'tatiana@cliente.test', null, 3, '2026-12-03 11:00:00', 1);
-insert into doc_documento values (5, 'doc_documento.ot', 'OTC', 1, 3, 7, 1, 1, 1, 1, 1, 'Revision del compresor', '2026-12-15', null, null, null, null, 1, '2026-12-03 12:00:00', 1);
+  nombreSolicitante text, telefonoSolicitante text, correoSolicitante text, id_tercero_proveedor integer, esUrgente integer default 0, horasEstimadas real, id_usuario_creo integer, fechacreacion text default current_timestamp, active integer default 1);
+insert into doc_documento values (1, 'doc_documento.solicitud', 'SOL', 1, 1, 1, 1, 1, 1, 1, null, 'El compresor hace ruido al arrancar', '2026-12-14', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, null, 2, '2026-12-01 08:00:00', 1);
+insert into doc_documento values (2, 'doc_documento.solicitud', 'SOL', 2, 1, 2, 1, 2, 2, 2, 1, 'La bomba no arranca', '2026-12-16', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, null, 2, '2026-12-02 09:30:00', 1);
+insert into doc_documento values (3, 'doc_documento.solicitud', 'SOL', 3, 1, 3, 1, 1, 1, 3, 1, 'Cambio de filtro', '2026-12-09', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, null, 2, '2026-12-02 10:00:00', 1);
+insert into doc_documento values (4, 'doc_documento.solicitud', 'SG', 1, 2, 5, 1, 2, 2, 2, null, 'Garantia de la bomba', '2026-12-18', 'Tatiana Tecnica', '3004445566', 'tatiana@cliente.test', null, 0, null, 3, '2026-12-03 11:00:00', 1);
+insert into doc_documento values (5, 'doc_documento.ot', 'OTC', 1, 3, 7, 1, 1, 1, 1, 1, 'Revision del compresor', '2026-12-15', null, null, null, null, 0, null, 1, '2026-12-03 12:00:00', 1);
 create view doc_documento_solicitud as select d.id, d.prefijo || '-' || d.documento_numero as documento, d.prefijo, d.documento_numero, d.id_subtipoDocumento, st.subtipoDocumento as doc_subtipoDocumento_subtipoDocumento,
   d.id_tercero_cliente, t.tercero as ter_tercero_cliente_tercero, d.id_sucursal, s.sucursal as ter_sucursal_sucursal, d.id_equipo, eq.equipo as equ_equipo_equipo,
-  d.id_prioridad, p.prioridad as doc_prioridad_prioridad, d.descripcion, d.fechaLimite, d.nombreSolicitante, d.telefonoSolicitante, d.correoSolicitante,
+  d.id_prioridad, p.prioridad as doc_prioridad_prioridad, d.descripcion, d.fechaLimite, d.nombreSolicitante, d.telefonoSolicitante, d.correoSolicitante, d.esUrgente, d.horasEstimadas,
   d.id_estadoTipoDocumento, d.id_estadoTipoDocumento as doc_documento_solicitud_id_estadoTipoDocumento, e.estadoTipoDocumento as doc_estadoTipoDocumento_estadoTipoDocumento,
   d.id_usuario_creo, d.fechacreacion, d.active
   from doc_documento d left join doc_subtipoDocumento st on st.id = d.id_subtipoDocumento left join ter_tercero t on t.id = d.id_tercero_cliente left join ter_sucursal s on s.id = d.id_sucursal
@@ -126,7 +126,7 @@ create table doc_documentoAtributo (id integer primary key, id_documento integer
 insert into doc_documentoAtributo (id_documento, id_atributo, valor) values (1, 1, '1'), (1, 2, '4'), (1, 4, 'Urgente antes del turno de noche'), (2, 1, '2');
 
 -- Editable fields per table, as ControlSamm reads them.
-create table gen_campo (id integer primary key, tabla text, campo text, item text, tipo text, filtro text default '', tablaRef text, opciones text, valorDefecto text, orden integer);
+create table gen_campo (id integer primary key, tabla text, campo text, item text, tipo text, filtro text default '', tablaRef text, opciones text, valorDefecto text, orden integer, obligatorio boolean default 0);
 insert into gen_campo (tabla, campo, item, tipo, filtro, tablaRef, orden) values
   ('doc_documento.solicitud', 'id_subtipoDocumento', 'Tipo de solicitud', 'tabla', '', null, 1),
   ('doc_documento.solicitud', 'id_tercero_cliente', 'Cliente', 'tabla', '', 'ter_tercero', 2),
@@ -137,7 +137,9 @@ insert into gen_campo (tabla, campo, item, tipo, filtro, tablaRef, orden) values
   ('doc_documento.solicitud', 'nombreSolicitante', 'Solicitante', 'texto', '', null, 7),
   ('doc_documento.solicitud', 'telefonoSolicitante', 'Telefono', 'texto', '', null, 8),
   ('doc_documento.solicitud', 'correoSolicitante', 'Correo', 'texto', '', null, 9),
-  ('doc_documento.solicitud', 'descripcion', 'Descripcion', 'texto', '', null, 10),
+  ('doc_documento.solicitud', 'horasEstimadas', 'Horas estimadas', 'numero', '', null, 10),
+  ('doc_documento.solicitud', 'esUrgente', 'Urgente', 'boolean', '', null, 11),
+  ('doc_documento.solicitud', 'descripcion', 'Descripcion', 'texto', '', null, 12),
   ('doc_documento.ot', 'id_subtipoDocumento', 'Tipo de orden', 'tabla', '', null, 1),
   ('doc_documento.ot', 'id_tercero_cliente', 'Cliente', 'tabla', '', 'ter_tercero', 2),
   ('doc_documento.ot', 'id_sucursal', 'Sucursal', 'tabla', 'id_tercero=', null, 3),
@@ -146,6 +148,8 @@ insert into gen_campo (tabla, campo, item, tipo, filtro, tablaRef, orden) values
   ('doc_documento.ot', 'id_usuario_asignado', 'Asignado a', 'tabla', '', null, 6),
   ('doc_documento.ot', 'fechaLimite', 'Fecha limite', 'fecha', '', null, 7),
   ('doc_documento.ot', 'descripcion', 'Descripcion', 'texto', '', null, 8);
+update gen_campo set valorDefecto='[{"id":"Revision general","opcion":"Revision general"},{"id":"Mantenimiento preventivo","opcion":"Mantenimiento preventivo"}]' where campo='descripcion' and tabla like 'doc_documento.%';
+update gen_campo set obligatorio=1 where tabla in ('doc_documento.solicitud', 'doc_documento.ot') and campo in ('id_subtipoDocumento', 'descripcion');
 
 -- Maintenance plans per equipment.
 create table equ_planMantenimiento (id integer primary key, planMantenimiento text, id_equipo integer, frecuenciaDias integer, ultimaEjecucion text, active integer default 1);

@@ -155,8 +155,8 @@ namespace Sammmvc.App_Start.Controles
             HtmlTextWriter obj_htw = new HtmlTextWriter(str_sw);
             p_obj_control.RenderControl(obj_htw);
             // Controls created with an empty tag name, as in f_hc_asignarDiv, render "<>" and
-            // "</>". Only "<>" is removed here, so "</>" stays in the output.
-            return str_sb.ToString().Replace("<>", "");
+            // "</>"; both are removed here.
+            return str_sb.ToString().Replace("<>", "").Replace("</>", "");
         }
 
         /// <summary>
