@@ -16,7 +16,7 @@ cat > "$SITE/App_Data/local.config" <<CFG
 <appSettings>
   <add key="urlSAMMAPI" value="http://127.0.0.1:$API_PORT/" />
   <add key="sitioAutenticacion" value="http://127.0.0.1:$API_PORT/" />
-  <add key="sitioFisico" value="$ROOT/src/" />
+  <add key="sitioFisico" value="$SITE/" />
   <add key="licencia" value="" />
   <add key="bdSamm" value="$SAMM_BD" />
 </appSettings>
@@ -36,7 +36,7 @@ http {
     listen 127.0.0.1:$PORT;
     root $ROOT/src;
     location /Scripts/ { }
-    location /archivos/ { }
+    location /archivos/ { root $SITE; }
     location / {
       fastcgi_pass 127.0.0.1:$FCGI_PORT;
       include /etc/nginx/fastcgi_params;
@@ -50,11 +50,12 @@ CFG
 # run time, and those classes are already in bin/Sammmvc.dll.
 for f in Views Scripts Global.asax Web.config; do ln -sfn "$ROOT/src/$f" "$SITE/$f"; done
 rm -rf "$SITE/bin"; cp -r "$ROOT/src/bin" "$SITE/bin"
+[ -d "$SITE/archivos" ] || cp -r "$ROOT/src/archivos" "$SITE/archivos"
 pids=()
 stop() { kill "${pids[@]}" 2>/dev/null || true; wait 2>/dev/null || true; }
 trap 'stop; exit 0' INT TERM
 trap stop EXIT
-mono "$ROOT/stubs/sammapi/bin/Debug/net48/sammapi.exe" "http://127.0.0.1:$API_PORT/" "$ROOT/src/" > "$RUN_DIR/sammapi.log" 2>&1 & pids+=($!)
+mono "$ROOT/stubs/sammapi/bin/Debug/net48/sammapi.exe" "http://127.0.0.1:$API_PORT/" "$SITE/" > "$RUN_DIR/sammapi.log" 2>&1 & pids+=($!)
 (cd "$SITE" && exec fastcgi-mono-server4 /socket=tcp:127.0.0.1:$FCGI_PORT /applications=/:"$SITE/") > "$RUN_DIR/fastcgi.log" 2>&1 & pids+=($!)
 nginx -c "$RUN_DIR/nginx/nginx.conf" > "$RUN_DIR/nginx.log" 2>&1 & pids+=($!)
 echo "Sammmvc: http://127.0.0.1:$PORT/  (API stand-in http://127.0.0.1:$API_PORT/, logs in $RUN_DIR)"

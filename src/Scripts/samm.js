@@ -39,9 +39,16 @@ function s_cargarEn(p_str_id, p_str_url, p_fn_listo) {
 }
 
 // Muestra el contenido de una URL en el contenedor emergente del layout.
-function s_cargarContenido(p_str_url) {
+function s_cargarContenido(p_str_url, p_fn_listo) {
     document.getElementById('div_ventanaEmergente').style.display = 'block';
-    s_cargarEn('div_contenidoEmergente', p_str_url);
+    s_cargarEn('div_contenidoEmergente', p_str_url, p_fn_listo);
+}
+
+// Vuelve a cargar la lista de mis solicitudes si esta en la pagina.
+function s_recargarMisSolicitudes() {
+    if (document.getElementById('div_misSolicitudes')) {
+        s_cargarEn('div_misSolicitudes', '/MisSolicitudes/ObtenerMisSolicitudes');
+    }
 }
 
 function s_cerrarVentanaEmergente() {
@@ -76,8 +83,10 @@ function fp_arr_coleccion(p_str_id) {
 
 document.addEventListener('focusin', function (p_evt) {
     var l_txt = p_evt.target;
-    if (!l_txt.classList || !l_txt.classList.contains('autocomplete') || l_txt.getAttribute('list')) { return; }
+    if (!l_txt.classList || !l_txt.classList.contains('autocomplete')) { return; }
     var l_str_id = l_txt.id.substring(4);
+    var l_dtl_anterior = document.getElementById('dtl_' + l_str_id);
+    if (l_dtl_anterior) { l_dtl_anterior.parentNode.removeChild(l_dtl_anterior); }
     var l_dtl = document.createElement('datalist');
     l_dtl.id = 'dtl_' + l_str_id;
     var l_arr = fp_arr_coleccion(l_str_id);
@@ -119,6 +128,8 @@ function s_seleccionarValor(p_str_id, p_str_valor, p_txt) {
                 if (document.getElementById(l_str_campo)) { document.getElementById(l_str_campo).value = l_job[l_str_campo]; }
             }
         });
+    } else if (p_str_id === 'bus_correo') {
+        document.getElementById('correo').value = p_str_valor;
     } else if (p_str_id === 'id_prioridad') {
         s_peticion('GET', '/Samm/ObtenerFechaLimite?p_str_idPrioridad=' + p_str_valor + '&p_str_fecha=', null, null, function (p_str_fecha) {
             if (document.getElementById('fechaLimite')) { document.getElementById('fechaLimite').value = p_str_fecha; }
@@ -202,6 +213,85 @@ function cargarHistoricoEstados(p_str_id) {
     s_cargarContenido('/MisSolicitudes/ConsultarEstadosDocumento?p_str_id=' + p_str_id);
 }
 
+// Historial de comentarios del documento con el formulario para uno nuevo debajo.
+var t_str_documentoComentario = '';
 function cargarHistoricoComentario(p_str_id) {
-    s_cargarContenido('/MisSolicitudes/ConsultarComentariosDocumento?p_str_id=' + p_str_id);
+    t_str_documentoComentario = p_str_id;
+    s_cargarContenido('/MisSolicitudes/ConsultarComentariosDocumento?p_str_id=' + p_str_id, function () {
+        var l_div = document.createElement('div');
+        l_div.id = 'div_nuevoComentario';
+        document.getElementById('div_contenidoEmergente').appendChild(l_div);
+        s_cargarEn('div_nuevoComentario', '/MisSolicitudes/CargarComentario?p_str_idDocumento=' + p_str_id);
+    });
+}
+
+// Guarda el comentario del formulario (div_comentario).
+function s_guardarComentario() {
+    var l_job = fp_job_recogerCampos('div_comentario');
+    l_job.id_documento = t_str_documentoComentario;
+    s_postJson('/Comentarios/GuardarComentario', l_job, function (p_str_texto) {
+        var l_str_respuesta = JSON.parse(p_str_texto);
+        if (l_str_respuesta.indexOf('ok|') === 0) {
+            cargarHistoricoComentario(t_str_documentoComentario);
+            s_recargarMisSolicitudes();
+        } else {
+            alert(l_str_respuesta.split('|')[1]);
+        }
+    });
+}
+
+// La caja de comentario de cada fila responde al comentario abierto del documento.
+document.addEventListener('change', function (p_evt) {
+    var l_txt = p_evt.target;
+    if (!l_txt.id || l_txt.id.indexOf('txt_gridcomentario_') !== 0) { return; }
+    var l_str_documento = l_txt.id.substring(19);
+    s_postJson('/Comentarios/GuardarComentario', {
+        id_documento: document.getElementById('hdd_gridComentarioDoc_' + l_str_documento).value,
+        id_comentarioPadre: document.getElementById('hdd_gridComentarioPadre_' + l_str_documento).value,
+        comentario: l_txt.value
+    }, function (p_str_texto) {
+        var l_str_respuesta = JSON.parse(p_str_texto);
+        if (l_str_respuesta.indexOf('ok|') === 0) { s_recargarMisSolicitudes(); } else { alert(l_str_respuesta.split('|')[1]); }
+    });
+});
+
+// Cambio de estado: valida los campos obligatorios y publica en multipart el JSON primero y
+// luego los archivos.
+function s_guardarCambioEstado() {
+    var l_div = document.getElementById('div_cambioEstado');
+    var l_arr_obligatorios = l_div.querySelectorAll('[required]');
+    for (var i = 0; i < l_arr_obligatorios.length; i++) {
+        if (!l_arr_obligatorios[i].value) {
+            l_arr_obligatorios[i].focus();
+            document.getElementById('lbl_respuestaEstado') ? 0 : l_div.insertAdjacentHTML('beforeend', '<p id="lbl_respuestaEstado"></p>');
+            document.getElementById('lbl_respuestaEstado').textContent = 'Complete los campos obligatorios';
+            return;
+        }
+    }
+    var l_str_documento = document.getElementById('id_documento').value;
+    var l_job = { id_documento: l_str_documento, id_estado: document.getElementById('id_estado').value };
+    l_job['notas_' + l_str_documento] = document.getElementById('notas_' + l_str_documento).value;
+    l_job['bus_motivo_' + l_str_documento] = document.getElementById('bus_motivo_' + l_str_documento).value;
+    if (document.getElementById('correo')) { l_job.correo = document.getElementById('correo').value; }
+    var l_frm = new FormData();
+    l_frm.append('json', JSON.stringify(l_job));
+    var l_arr_archivos = document.getElementById('flp_anexos').files;
+    for (var j = 0; j < l_arr_archivos.length; j++) { l_frm.append('archivo' + j, l_arr_archivos[j]); }
+    s_peticion('POST', '/CambioEstado/GuardarCambioEstado', l_frm, null, function (p_str_texto) {
+        var l_str_respuesta = JSON.parse(p_str_texto);
+        if (l_str_respuesta.indexOf('"respuesta":200') >= 0) {
+            s_cerrarVentanaEmergente();
+            s_recargarMisSolicitudes();
+        } else {
+            document.getElementById('lbl_respuestaEstado') ? 0 : l_div.insertAdjacentHTML('beforeend', '<p id="lbl_respuestaEstado"></p>');
+            document.getElementById('lbl_respuestaEstado').textContent = l_str_respuesta;
+        }
+    });
+}
+
+// Destinatarios del correo por nombre, correo o tipo.
+function seleccionarTipoCorreo(p_str_tipo) {
+    var l_hdd = { nombre: 'hddNombre', email: 'hddEmail', tipo: 'hddTipoCorreo' }[p_str_tipo];
+    document.getElementById('bus_correo_coleccion').value = document.getElementById(l_hdd).value;
+    document.getElementById('txt_bus_correo').value = '';
 }

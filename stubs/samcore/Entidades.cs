@@ -81,9 +81,15 @@ namespace capadatos.samm_datos
         {
         }
 
+        /// <summary>
+        /// Inserta el comentario y asigna a_int_id.
+        /// </summary>
         public string f_strInsertar(string p_str_licencia, string p_str_eid, object p_obj_transaccion)
         {
-            throw new NotImplementedException();
+            a_int_id = samcore.BaseDatos.f_int_insertar("insert into doc_documentoComentario (id_documento, documentoComentario, comentario, cerrada, recordar, id_usuario, id_usuarioOriginal, fechaOriginal, fechaOrden)"
+                + " values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8)", a_int_id_documento, a_str_documentoComentario, a_str_comentario, a_bol_cerrada, a_bol_recordar,
+                a_int_id_usuario, a_int_id_usuarioOriginal, a_dat_fechaOriginal.ToString("yyyy-MM-dd HH:mm:ss"), a_dat_fechaOrden.ToString("yyyy-MM-dd HH:mm:ss"));
+            return "ok|" + a_int_id;
         }
     }
 

@@ -341,9 +341,28 @@ namespace samcore
             t_int_usuario = p_int_usuario;
         }
 
+        /// <summary>
+        /// Crea un comentario {id_documento, comentario, id_comentarioPadre, finalizado, relevante};
+        /// responde ok|id o error|mensaje.
+        /// </summary>
         public string f_str_crearComentario(string p_str_json)
         {
-            throw new NotImplementedException();
+            JObject l_job = JObject.Parse(p_str_json);
+            string l_str_comentario = ((string)l_job["comentario"] ?? "").Trim();
+            if (l_str_comentario == "")
+            {
+                return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "comentarioVacio");
+            }
+            int l_int_documento = Convert.ToInt32((string)l_job["id_documento"]);
+            if (BaseDatos.f_obj_escalar("select id from doc_documento where id=@p0", l_int_documento) == null)
+            {
+                return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "documentoNoExiste");
+            }
+            int l_int_padre = string.IsNullOrEmpty((string)l_job["id_comentarioPadre"]) ? 0 : Convert.ToInt32((string)l_job["id_comentarioPadre"]);
+            int l_int_id = BaseDatos.f_int_insertar("insert into doc_documentoComentario (id_documento, documentoComentario, comentario, cerrada, relevante, id_comentarioPadre, id_usuario, id_usuarioOriginal)"
+                + " values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p6)", l_int_documento, Aplicacion.f_str_textoRecurso("res_etiquetas_mvc", l_int_padre > 0 ? "respuesta" : "comentario"),
+                l_str_comentario, (string)l_job["finalizado"] == "1", (string)l_job["relevante"] == "1", l_int_padre, t_int_usuario);
+            return "ok|" + l_int_id;
         }
 
         public DataTable f_dtt_ObtenerUltimoComentarioAbierto(int p_int_documento)
@@ -351,9 +370,13 @@ namespace samcore
             return BaseDatos.f_dtt_consultar("select id, comentario from doc_documentoComentario where id_documento=@p0 and cerrada=0 order by fechaOrden desc, id desc limit 1", p_int_documento);
         }
 
+        /// <summary>
+        /// Comentarios del documento, del mas reciente al mas antiguo.
+        /// </summary>
         public DataTable f_dtt_obtenerComentariosXDocumento(int p_int_documento)
         {
-            throw new NotImplementedException();
+            return BaseDatos.f_dtt_consultar("select c.id, c.documentoComentario, c.comentario, u.nombre as usuario, c.fechaOrden as fecha, c.cerrada from doc_documentoComentario c"
+                + " left join seg_usuario u on u.id = c.id_usuario where c.id_documento=@p0 order by c.fechaOrden desc, c.id desc", p_int_documento);
         }
     }
 }

@@ -15,8 +15,11 @@ namespace sammapi
         /// <summary>
         /// Uso: sammapi.exe http://127.0.0.1:PUERTO/ [carpeta fisica del sitio]
         /// </summary>
+        private static string t_str_sitioFisico = "";
+
         public static void Main(string[] p_arr_args)
         {
+            t_str_sitioFisico = p_arr_args.Length > 1 ? p_arr_args[1] : "";
             HttpListener l_lis = new HttpListener();
             l_lis.Prefixes.Add(p_arr_args[0]);
             l_lis.Start();
@@ -43,6 +46,19 @@ namespace sammapi
                         break;
                     case "api/login/version":
                         l_str_respuesta = f_str_version();
+                        break;
+                    case "api/docs/confirma":
+                    case "api/util/adjunto":
+                        int l_int_usuario = f_int_usuarioToken(p_ctx.Request.Headers["Authorization"]);
+                        if (l_int_usuario <= 0)
+                        {
+                            l_int_estado = 401;
+                            l_str_respuesta = "{\"respuesta\":401,\"error\":\"Token invalido\"}";
+                        }
+                        else
+                        {
+                            l_str_respuesta = l_str_ruta == "api/docs/confirma" ? f_str_confirmar(JObject.Parse(l_str_cuerpo), l_int_usuario) : f_str_adjuntar(JObject.Parse(l_str_cuerpo));
+                        }
                         break;
                     default:
                         l_int_estado = 404;
@@ -75,6 +91,56 @@ namespace sammapi
             string l_str_token = Guid.NewGuid().ToString("N");
             BaseDatos.f_int_ejecutar("insert into seg_token (token, id_usuario) values (@p0, @p1)", l_str_token, l_dtt.Rows[0]["id"]);
             return "\"" + l_str_token + "\"";
+        }
+
+        /// <summary>
+        /// Usuario del token "Bearer ..."; 0 si falta o no existe.
+        /// </summary>
+        private static int f_int_usuarioToken(string p_str_autorizacion)
+        {
+            if (string.IsNullOrEmpty(p_str_autorizacion) || !p_str_autorizacion.StartsWith("Bearer "))
+            {
+                return 0;
+            }
+            object l_obj = BaseDatos.f_obj_escalar("select id_usuario from seg_token where token=@p0", p_str_autorizacion.Substring(7).Trim());
+            return l_obj == null ? 0 : Convert.ToInt32(l_obj);
+        }
+
+        /// <summary>
+        /// Pasa cada documento (prefijo-numero) al estado con codigo_estado si la transicion esta
+        /// permitida y lo registra en el historial.
+        /// </summary>
+        public static string f_str_confirmar(JObject p_job_cuerpo, int p_int_usuario)
+        {
+            foreach (JObject l_job_doc in (JArray)p_job_cuerpo["documentos"])
+            {
+                string l_str_documento = (string)l_job_doc["documento_samm"];
+                DataTable l_dtt = BaseDatos.f_dtt_consultar("select d.id, e.id as estado from doc_documento d join doc_transicionEstado t on t.id_estadoOrigen = d.id_estadoTipoDocumento"
+                    + " join doc_estadoTipoDocumento e on e.id = t.id_estadoDestino and e.id_subtipoDocumento = d.id_subtipoDocumento"
+                    + " where d.prefijo || '-' || d.documento_numero = @p0 and e.codigo = @p1", l_str_documento, (string)l_job_doc["codigo_estado"]);
+                if (l_dtt.Rows.Count == 0)
+                {
+                    return new JObject { { "respuesta", 400 }, { "error", "El documento " + l_str_documento + " no puede pasar al estado " + l_job_doc["codigo_estado"] } }.ToString(Newtonsoft.Json.Formatting.None);
+                }
+                BaseDatos.f_int_ejecutar("update doc_documento set id_estadoTipoDocumento=@p0 where id=@p1", l_dtt.Rows[0]["estado"], l_dtt.Rows[0]["id"]);
+                BaseDatos.f_int_ejecutar("insert into doc_documento_estadoTipoDocumento (id_documento, id_estadoTipoDocumento, notas, id_usuario) values (@p0, @p1, @p2, @p3)",
+                    l_dtt.Rows[0]["id"], l_dtt.Rows[0]["estado"], (string)l_job_doc["mensaje"] ?? "", p_int_usuario);
+            }
+            return "{\"respuesta\":200,\"mensaje\":\"Estado actualizado\"}";
+        }
+
+        /// <summary>
+        /// Guarda cada archivo base64 en archivos/doc_documentoComentario/id/ del sitio.
+        /// </summary>
+        public static string f_str_adjuntar(JObject p_job_cuerpo)
+        {
+            foreach (JObject l_job_archivo in (JArray)p_job_cuerpo["doc_documentoComentario"])
+            {
+                string l_str_carpeta = Path.Combine(t_str_sitioFisico, "archivos", "doc_documentoComentario", Convert.ToInt32((string)l_job_archivo["id"]).ToString());
+                Directory.CreateDirectory(l_str_carpeta);
+                File.WriteAllBytes(Path.Combine(l_str_carpeta, Path.GetFileName((string)l_job_archivo["nombre"])), Convert.FromBase64String((string)l_job_archivo["base64"]));
+            }
+            return "{\"respuesta\":200,\"mensaje\":\"Adjuntos guardados\"}";
         }
 
         private static string f_str_version()

@@ -18,6 +18,7 @@ namespace Sammmvc.Tests
         public const int Puerto = 18080;
         public readonly string Raiz;
         public readonly string Bd;
+        public readonly string Sitio;
         private readonly Process t_prc;
 
         public Pila()
@@ -25,6 +26,7 @@ namespace Sammmvc.Tests
             Raiz = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
             string l_str_run = Path.Combine(Path.GetTempPath(), "sammtest-" + Guid.NewGuid().ToString("N"));
             Bd = Path.Combine(l_str_run, "samm.db");
+            Sitio = Path.Combine(l_str_run, "site");
             ProcessStartInfo l_psi = new ProcessStartInfo(Path.Combine(Raiz, "run.sh")) { UseShellExecute = false };
             l_psi.EnvironmentVariables["PORT"] = Puerto.ToString();
             l_psi.EnvironmentVariables["API_PORT"] = "18081";
@@ -94,6 +96,15 @@ namespace Sammmvc.Tests
         public HttpResponseMessage Post(string p_str_ruta, string p_str_formulario)
         {
             return Cliente.PostAsync(t_pila.Url(p_str_ruta), new StringContent(p_str_formulario, Encoding.UTF8, "application/x-www-form-urlencoded")).Result;
+        }
+
+        /// <summary>Posts a multipart form, fields first, then files (name, content).</summary>
+        public string PostMultipart(string p_str_ruta, string[] p_arr_campos, params Tuple<string, byte[]>[] p_arr_archivos)
+        {
+            MultipartFormDataContent l_mfd = new MultipartFormDataContent();
+            for (int i = 0; i < p_arr_campos.Length; i += 2) l_mfd.Add(new StringContent(p_arr_campos[i + 1]), p_arr_campos[i]);
+            for (int i = 0; i < p_arr_archivos.Length; i++) l_mfd.Add(new ByteArrayContent(p_arr_archivos[i].Item2), "archivo" + i, p_arr_archivos[i].Item1);
+            return Cliente.PostAsync(t_pila.Url(p_str_ruta), l_mfd).Result.Content.ReadAsStringAsync().Result;
         }
 
         /// <summary>Posts JSON the way the page script does: "=" + the encoded JSON.</summary>
