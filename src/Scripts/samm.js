@@ -172,6 +172,14 @@ function fp_job_recogerCampos(p_str_idContenedor) {
     return l_job;
 }
 
+// Guarda los atributos del documento abierto en Asignacion o InfoAdicional.
+function s_guardarAtributos() {
+    var l_job = fp_job_recogerCampos('frm_atributos');
+    s_postJson('/Atributos/RegistrarAtributosDocumento', { id: l_job.id, atributos: l_job.atributos }, function (p_str_texto) {
+        document.getElementById('lbl_respuestaAtributos').textContent = JSON.parse(p_str_texto);
+    });
+}
+
 // Un documento nuevo con el subtipo ya elegido carga sus atributos y el solicitante.
 function s_iniciarFormularioDocumento() {
     var l_hdd_subtipo = document.getElementById('id_subtipoDocumento');
