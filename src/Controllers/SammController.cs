@@ -26,6 +26,17 @@ namespace Sammmvc.Controllers
             return PartialView(dtt_equipo.Rows[0]);
         }
 
+        /// <summary>
+        /// Busca equipos: un codigo exacto abre ese equipo; otro texto lista las coincidencias.
+        /// </summary>
+        public ActionResult BuscarEquipo(string palabraClave, string porComponente)
+        {
+            VIEquipo i_equipo = FabricaSammweb.f_obj_obtenerNegocioEquipo();
+            int int_idEquipo = i_equipo.f_int_obtenerIdentificadorEquipo(palabraClave);
+            ViewBag.idEquipo = int_idEquipo;
+            return PartialView(int_idEquipo > 0 ? new DataTable() : i_equipo.f_dtt_consultarEquipo(palabraClave, porComponente));
+        }
+
         public ActionResult InfoBasica(string id)
         {
             DataTable dtt_equipo = new DataTable();

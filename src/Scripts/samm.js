@@ -6,6 +6,7 @@ function s_peticion(p_str_metodo, p_str_url, p_obj_cuerpo, p_str_tipo, p_fn_resp
     l_xhr.open(p_str_metodo, p_str_url, true);
     if (p_str_tipo) { l_xhr.setRequestHeader('Content-Type', p_str_tipo); }
     l_xhr.onload = function () { if (p_fn_respuesta) { p_fn_respuesta(l_xhr.responseText, l_xhr.status); } };
+    l_xhr.onerror = function () { if (p_fn_respuesta) { p_fn_respuesta('', 0); } };
     l_xhr.send(p_obj_cuerpo);
 }
 
@@ -27,11 +28,12 @@ function s_enviarFormulario(p_str_url, p_frm) {
     });
 }
 
-// Carga el resultado de una URL dentro de un elemento y ejecuta sus scripts.
+// Carga el resultado de una URL dentro de un elemento y ejecuta sus scripts; una respuesta de
+// error deja el elemento vacio.
 function s_cargarEn(p_str_id, p_str_url, p_fn_listo) {
-    s_peticion('GET', p_str_url, null, null, function (p_str_html) {
+    s_peticion('GET', p_str_url, null, null, function (p_str_html, p_int_estado) {
         var l_elm = document.getElementById(p_str_id);
-        l_elm.innerHTML = p_str_html;
+        l_elm.innerHTML = p_int_estado === 200 ? p_str_html : '';
         var l_arr_scripts = l_elm.getElementsByTagName('script');
         for (var i = 0; i < l_arr_scripts.length; i++) { eval(l_arr_scripts[i].text); }
         if (p_fn_listo) { p_fn_listo(); }
@@ -206,6 +208,22 @@ function s_agruparGrilla(p_str_idGrilla, p_str_campo) {
     if (!l_elm) { return; }
     if (!l_elm.id) { l_elm.id = 'div_grilla_' + p_str_idGrilla; }
     s_cargarEn(l_elm.id, l_elm.getAttribute('data-url') + '&p_str_grupo=' + encodeURIComponent(p_str_campo));
+}
+
+// Pagina de equipos: busqueda y secciones del equipo elegido.
+function s_buscarEquipo() {
+    s_cargarEn('div_resultadoEquipos', '/Samm/BuscarEquipo?palabraClave=' + encodeURIComponent(document.getElementById('txt_palabraClave').value)
+        + '&porComponente=' + document.getElementById('sel_porComponente').value);
+}
+
+function s_abrirEquipo(p_str_id) {
+    document.getElementById('div_equipo').style.display = 'block';
+    s_cargarEn('div_cabeceraEquipo', '/Samm/CabeceraEquipo/' + p_str_id);
+    s_cargarEn('div_infoBasica', '/Samm/InfoBasica/' + p_str_id);
+    s_cargarEn('div_infoAdicional', '/Samm/InfoAdicional/' + p_str_id);
+    s_cargarEn('div_planMantenimiento', '/Samm/PlanMantenimiento/' + p_str_id);
+    s_cargarEn('div_solicitudesEquipo', '/Samm/Solicitudes/' + p_str_id);
+    s_cargarEn('div_otsEquipo', '/Samm/OTS/' + p_str_id);
 }
 
 // Botones de cada fila de las grillas de documentos.

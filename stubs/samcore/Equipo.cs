@@ -56,10 +56,10 @@ namespace samcore
         public DataTable f_dtt_datosComponentesEquipo(int p_int_equipo)
         {
             return BaseDatos.f_dtt_consultar("select seccion, campo, valor, ordenSeccion from ("
-                + " select e.equipo as seccion, 'codigo' as campo, e.codigo as valor, e.id as ordenSeccion, 1 as o from equ_equipo e where e.id_equipo=@p0 and e.active=1"
-                + " union all select e.equipo, 'serial', e.serial, e.id, 2 from equ_equipo e where e.id_equipo=@p0 and e.active=1"
-                + " union all select e.equipo, 'marca', e.marca, e.id, 3 from equ_equipo e where e.id_equipo=@p0 and e.active=1"
-                + " union all select e.equipo, 'modelo', e.modelo, e.id, 4 from equ_equipo e where e.id_equipo=@p0 and e.active=1"
+                + " select e.equipo as seccion, 'codigo' as campo, e.codigo as valor, e.id as ordenSeccion, 1 as o from equ_equipo e where e.id_equipo=@p0 and e.id_equipo > 0 and e.active=1"
+                + " union all select e.equipo, 'serial', e.serial, e.id, 2 from equ_equipo e where e.id_equipo=@p0 and e.id_equipo > 0 and e.active=1"
+                + " union all select e.equipo, 'marca', e.marca, e.id, 3 from equ_equipo e where e.id_equipo=@p0 and e.id_equipo > 0 and e.active=1"
+                + " union all select e.equipo, 'modelo', e.modelo, e.id, 4 from equ_equipo e where e.id_equipo=@p0 and e.id_equipo > 0 and e.active=1"
                 + ") order by ordenSeccion, o", p_int_equipo);
         }
 

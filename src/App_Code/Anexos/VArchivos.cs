@@ -30,20 +30,23 @@ namespace Sammmvc.App_Code.Anexos
                 // Relative path of the form archivos\\<table>\\<record>\\principal\\.
                 pat_str_origenArchivo = pat_str_origenArchivo + "archivos\\" + p_str_tabla + "\\" + p_int_registro + "\\principal\\";
                 IArchivo obj_interfazArchivo = FabricaArchivo.f_obj_obtenerArchivo();
-                DataTable dtt_datosAdjuntos = obj_interfazArchivo.f_dtt_obtenerArchivoBase64(t_str_rutaFisica + pat_str_origenArchivo, "p_str_tabla", p_int_registro, true);
+                DataTable dtt_datosAdjuntos = obj_interfazArchivo.f_dtt_obtenerArchivoBase64(t_str_rutaFisica + pat_str_origenArchivo, p_str_tabla, p_int_registro, true);
 
                 if (dtt_datosAdjuntos.Rows.Count > 0)
                 {
                     if (dtt_datosAdjuntos.Rows[0]["archivo"].GetType().ToString() == "System.DBNull")
                     {
-                        // A database null gives a null result; no rows returns the path string
-                        // built above.
+                        // A database null gives a null result; no rows gives an empty string.
                         pat_str_origenArchivo = null;
                     }
                     else
                     {
                         pat_str_origenArchivo = dtt_datosAdjuntos.Rows[0]["archivo"].ToString();
                     }
+                }
+                else
+                {
+                    pat_str_origenArchivo = "";
                 }
             }
             catch (Exception ex)

@@ -99,9 +99,8 @@ namespace Sammmvc.App_Code.Interfaz.Sammweb
                 // searches all equipment.
                 if (porComponente == "1" || porComponente == "true")
                 {
-                    // The condition binds only to the first LIKE because AND takes precedence over
-                    // OR, so rows matching on code or serial still come back whatever the
-                    // component setting.
+                    // The LIKE conditions below are grouped in parentheses so this condition
+                    // applies to every kind of match.
                     filtroComponente = " id_equipo > 0 and ";
                 }
                 else if(porComponente == "0" || porComponente == "false")
@@ -112,7 +111,7 @@ namespace Sammmvc.App_Code.Interfaz.Sammweb
                 // Quotes are doubled before being embedded in the LIKE patterns; % and _ in the
                 // keyword still act as wildcards.
                 string palabraSegura = (palabraClave ?? "").Replace("'", "''");
-                string filtro = filtroComponente + " equipo like '%" + palabraSegura + "%' or equipo_codigo like '%" + palabraSegura + "%' or equipo_serial like '%" + palabraSegura + "%'";
+                string filtro = filtroComponente + " (equipo like '%" + palabraSegura + "%' or equipo_codigo like '%" + palabraSegura + "%' or equipo_serial like '%" + palabraSegura + "%')";
                 string campo = "id, equipo";
                 dtt_consultar = f_dtt_consultarEquipo(filtro, campo, "");
 
