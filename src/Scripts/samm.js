@@ -130,6 +130,8 @@ function s_seleccionarValor(p_str_id, p_str_valor, p_txt) {
                 if (document.getElementById(l_str_campo)) { document.getElementById(l_str_campo).value = l_job[l_str_campo]; }
             }
         });
+    } else if (p_str_id === 'bus_catalogoFalla') {
+        s_cargarAnalisisFalla(p_str_valor);
     } else if (p_str_id === 'bus_correo') {
         document.getElementById('correo').value = p_str_valor;
     } else if (p_str_id === 'id_prioridad') {
@@ -224,6 +226,46 @@ function s_abrirEquipo(p_str_id) {
     s_cargarEn('div_planMantenimiento', '/Samm/PlanMantenimiento/' + p_str_id);
     s_cargarEn('div_solicitudesEquipo', '/Samm/Solicitudes/' + p_str_id);
     s_cargarEn('div_otsEquipo', '/Samm/OTS/' + p_str_id);
+}
+
+// Analisis de falla del catalogo elegido.
+var t_str_catalogoFalla = '';
+function s_cargarAnalisisFalla(p_str_idCatalogo) {
+    t_str_catalogoFalla = p_str_idCatalogo;
+    s_cargarEn('div_contenedorAnalisisFalla', '/AnalisisFalla/Index?p_str_idCatalogoEquipo=' + p_str_idCatalogo);
+}
+
+function fp_s_respuestaFalla(p_str_texto) {
+    var l_str_respuesta = JSON.parse(p_str_texto);
+    if (l_str_respuesta.indexOf('ok|') === 0) {
+        s_cargarAnalisisFalla(t_str_catalogoFalla);
+    } else {
+        document.getElementById('lbl_respuestaFalla').textContent = l_str_respuesta;
+    }
+}
+
+function s_crearFalla(p_str_idCatalogo) {
+    s_postJson('/AnalisisFalla/CrearFalla', { falla: document.getElementById('txt_nuevaFalla').value, id_catalogoEquipo: p_str_idCatalogo }, fp_s_respuestaFalla);
+}
+
+// Crea (id "n" + falla) o actualiza el analisis con sus cajas causa_, efecto_ y solucion_.
+function s_guardarAnalisisFalla(p_str_id, p_str_idFalla) {
+    var l_job = {
+        id_falla: p_str_idFalla,
+        causa: document.getElementById('causa_' + p_str_id).value,
+        efecto: document.getElementById('efecto_' + p_str_id).value,
+        solucion: document.getElementById('solucion_' + p_str_id).value
+    };
+    if (p_str_id.charAt(0) === 'n') {
+        s_postJson('/AnalisisFalla/CrearAnalisisFalla', l_job, fp_s_respuestaFalla);
+    } else {
+        l_job.id = p_str_id;
+        s_postJson('/AnalisisFalla/ActualizarAnalisisFalla', l_job, fp_s_respuestaFalla);
+    }
+}
+
+function s_eliminarAnalisisFalla(p_str_id) {
+    s_peticion('POST', '/AnalisisFalla/EliminarAnalisisFalla', 'p_str_idAnalisisFalla=' + p_str_id, 'application/x-www-form-urlencoded', fp_s_respuestaFalla);
 }
 
 // Botones de cada fila de las grillas de documentos.
