@@ -268,6 +268,32 @@ function s_eliminarAnalisisFalla(p_str_id) {
     s_peticion('POST', '/AnalisisFalla/EliminarAnalisisFalla', 'p_str_idAnalisisFalla=' + p_str_id, 'application/x-www-form-urlencoded', fp_s_respuestaFalla);
 }
 
+// Maestros: edicion, guardado y borrado de registros de la tabla abierta (hddTablaMaestro).
+function s_recargarMaestro() {
+    s_agruparGrilla('grd_maestros', '');
+}
+
+function s_editarMaestro(p_str_id) {
+    s_cargarEn('div_edicionMaestro', '/Maestros/CargarEdicionMaestros?tabla=' + document.getElementById('hddTablaMaestro').value + '&id=' + p_str_id);
+}
+
+function s_guardarMaestro(p_str_tabla) {
+    var l_job = fp_job_recogerCampos('frm_maestro');
+    delete l_job.atributos;
+    l_job.a_str_tabla = p_str_tabla;
+    s_peticion('POST', '/Maestros/CrearMaestro', 'p_str_json=' + encodeURIComponent(JSON.stringify(l_job)), 'application/x-www-form-urlencoded', function (p_str_texto) {
+        var l_job_respuesta = JSON.parse(JSON.parse(p_str_texto));
+        document.getElementById('lbl_respuestaMaestro').textContent = l_job_respuesta.mensaje;
+        if (l_job_respuesta.codigo === 1) { s_recargarMaestro(); }
+    });
+}
+
+function s_eliminarMaestro(p_str_id, p_str_tabla) {
+    s_peticion('POST', '/Maestros/EliminarMaestro', 'p_str_tabla=' + encodeURIComponent(p_str_tabla) + '&p_str_id=' + encodeURIComponent(p_str_id), 'application/x-www-form-urlencoded', function () {
+        s_recargarMaestro();
+    });
+}
+
 // Botones de cada fila de las grillas de documentos.
 function s_abrirInfoAdicional(p_str_id) {
     s_cargarContenido('/Atributos/InfoAdicional?id_documento=' + p_str_id);
