@@ -294,6 +294,91 @@ function s_eliminarMaestro(p_str_id, p_str_tabla) {
     });
 }
 
+// Integracion: sistemas, puntos, campos y estados.
+var t_str_sistemaIntegracion = '';
+function s_cargarPuntos(p_str_idSistema) {
+    t_str_sistemaIntegracion = p_str_idSistema;
+    s_cargarEn('div_puntosIntegracion', '/Sincronizador/PuntoIntegracion?p_str_idSistema=' + p_str_idSistema);
+}
+
+// Llena el formulario con los valores separados por | en el orden de los campos dados.
+function s_llenarFormulario(p_arr_campos, p_str_valores) {
+    var l_arr_valores = p_str_valores.split('|');
+    for (var i = 0; i < p_arr_campos.length; i++) {
+        var l_elm = document.getElementById(p_arr_campos[i]);
+        if (!l_elm) { continue; }
+        l_elm.value = l_arr_valores[i];
+        var l_txt = document.getElementById('txt_' + p_arr_campos[i]);
+        if (l_txt) {
+            var l_arr = fp_arr_coleccion(p_arr_campos[i]);
+            for (var j = 0; j < l_arr.length; j++) { if (l_arr[j].valor === l_arr_valores[i]) { l_txt.value = l_arr[j].texto; } }
+        }
+    }
+}
+
+function s_cargarGestionSistema(p_str_id) {
+    s_cargarEn('div_gestionSincronizador', '/Sincronizador/GestionSistema', function () {
+        if (p_str_id == 0) { return; }
+        s_peticion('POST', '/Sincronizador/ObtenerDetallesistema', 'p_str_idSistema=' + p_str_id, 'application/x-www-form-urlencoded', function (p_str_texto) {
+            var l_job = JSON.parse(JSON.parse(p_str_texto));
+            for (var l_str_campo in l_job) { if (document.getElementById(l_str_campo)) { document.getElementById(l_str_campo).value = l_job[l_str_campo]; } }
+        });
+    });
+}
+
+function s_cargarGestionPunto(p_str_valores) {
+    s_cargarEn('div_gestionSincronizador', '/Sincronizador/GestionPunto?p_str_idSistema=' + t_str_sistemaIntegracion, function () {
+        s_llenarFormulario(['id', 'id_sistemaIntegrar'], '0|' + t_str_sistemaIntegracion);
+        if (p_str_valores) { s_llenarFormulario(['id', 'puntoIntegracion', 'tabla', 'metodo', 'id_sistemaIntegrar'], p_str_valores); }
+    });
+}
+
+function s_cargarGestionCampo(p_bol_nuevo, p_str_idPunto, p_str_valores) {
+    s_cargarEn('div_gestionSincronizador', '/Sincronizador/GestionCampo?p_str_idPunto=' + p_str_idPunto, function () {
+        s_llenarFormulario(['id', 'id_puntoIntegracion'], '0|' + p_str_idPunto);
+        if (!p_bol_nuevo) {
+            s_llenarFormulario(['id', 'campoIntegracion', 'campoIntegracion_codigo', 'campoLocal', 'tablaAuxiliar', 'campoEnlace', 'valorXDefecto', 'tipoDato', 'longitud', 'esLlave', 'orden', 'id_puntoIntegracion'], p_str_valores);
+        }
+    });
+}
+
+function s_cargarGestionEstado(p_bol_nuevo, p_str_idPunto, p_str_valores) {
+    s_cargarEn('div_gestionSincronizador', '/Sincronizador/GestionEstado?p_str_idPunto=' + p_str_idPunto, function () {
+        s_llenarFormulario(['id', 'id_puntoIntegracion'], '0|' + p_str_idPunto);
+        if (!p_bol_nuevo) { s_llenarFormulario(['id', 'puntoIntegracion_estadoTipoDocumento', 'id_puntoIntegracion', 'id_estadoTipoDocumento'], p_str_valores); }
+    });
+}
+
+function fp_s_respuestaSincronizador(p_str_tipo, p_str_texto) {
+    var l_str_respuesta = JSON.parse(p_str_texto);
+    if (l_str_respuesta.indexOf('ok|') !== 0) {
+        alert(l_str_respuesta);
+    } else if (p_str_tipo === 'Sistema') {
+        location.reload();
+    } else {
+        document.getElementById('div_gestionSincronizador').innerHTML = '';
+        s_cargarPuntos(t_str_sistemaIntegracion);
+    }
+}
+
+function s_guardarSincronizador(p_str_tipo) {
+    var l_job = fp_job_recogerCampos('frm_sincronizador');
+    delete l_job.atributos;
+    s_postJson('/Sincronizador/Guardar' + p_str_tipo, l_job, function (p_str_texto) { fp_s_respuestaSincronizador(p_str_tipo, p_str_texto); });
+}
+
+function s_eliminarSincronizador(p_str_tipo, p_str_parametro, p_str_id) {
+    s_peticion('POST', '/Sincronizador/Eliminar' + p_str_tipo, p_str_parametro + '=' + p_str_id, 'application/x-www-form-urlencoded', function (p_str_texto) { fp_s_respuestaSincronizador(p_str_tipo, p_str_texto); });
+}
+
+function s_eliminarCampo(p_str_id) {
+    s_eliminarSincronizador('Campo', 'p_str_idCampo', p_str_id);
+}
+
+function s_eliminarEstado(p_str_id) {
+    s_eliminarSincronizador('Estado', 'p_str_idEstado', p_str_id);
+}
+
 // Botones de cada fila de las grillas de documentos.
 function s_abrirInfoAdicional(p_str_id) {
     s_cargarContenido('/Atributos/InfoAdicional?id_documento=' + p_str_id);

@@ -194,8 +194,23 @@ namespace samcore
         /// </summary>
         public static string f_str_adaptar(string p_str_sql)
         {
-            return Regex.Replace(p_str_sql, @"('(?:[^']|'')*')\s*\+|\+\s*('(?:[^']|'')*')",
-                l_mat => l_mat.Groups[1].Success ? l_mat.Groups[1].Value + "||" : "||" + l_mat.Groups[2].Value);
+            StringBuilder l_stb = new StringBuilder();
+            bool l_bol_texto = false;
+            for (int i = 0; i < p_str_sql.Length; i++)
+            {
+                char l_chr = p_str_sql[i];
+                if (l_chr == '\'')
+                {
+                    l_bol_texto = !l_bol_texto;
+                }
+                else if (l_chr == '+' && !l_bol_texto && (l_stb.ToString().TrimEnd().EndsWith("'") || p_str_sql.Substring(i + 1).TrimStart().StartsWith("'")))
+                {
+                    l_stb.Append("||");
+                    continue;
+                }
+                l_stb.Append(l_chr);
+            }
+            return l_stb.ToString();
         }
 
         /// <summary>
