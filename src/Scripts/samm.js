@@ -130,6 +130,11 @@ function s_seleccionarValor(p_str_id, p_str_valor, p_txt) {
                 if (document.getElementById(l_str_campo)) { document.getElementById(l_str_campo).value = l_job[l_str_campo]; }
             }
         });
+    } else if (p_str_id === 'bus_indicador') {
+        s_postJson('/Reporte/FiltrosIndicadores', { p_str_indicador: p_str_valor }, function (p_str_html) {
+            document.getElementById('divIndicadorFiltro').innerHTML = p_str_html;
+            document.getElementById('divIndicadorResultado').innerHTML = '';
+        });
     } else if (p_str_id === 'bus_catalogoFalla') {
         s_cargarAnalisisFalla(p_str_valor);
     } else if (p_str_id === 'bus_correo') {
@@ -377,6 +382,20 @@ function s_eliminarCampo(p_str_id) {
 
 function s_eliminarEstado(p_str_id) {
     s_eliminarSincronizador('Estado', 'p_str_idEstado', p_str_id);
+}
+
+// Indicadores: lista, filtros del elegido y resultado.
+function s_abrirIndicador() {
+    s_cargarContenido('/Reporte/CargarIndicadores');
+}
+
+function s_ejecutarIndicador() {
+    var l_job = fp_job_recogerCampos('divIndicadorFiltro');
+    delete l_job.atributos;
+    l_job.id = document.getElementById('bus_indicador').value;
+    s_postJson('/Reporte/EjecutarIndicadores', l_job, function (p_str_html) {
+        document.getElementById('divIndicadorResultado').innerHTML = p_str_html;
+    });
 }
 
 // Botones de cada fila de las grillas de documentos.

@@ -79,10 +79,10 @@ create view equ_equipo_consulta as select e.id, e.equipo, e.codigo as equipo_cod
 create table doc_documento (id integer primary key, tabla text, prefijo text, documento_numero integer, id_subtipoDocumento integer, id_estadoTipoDocumento integer,
   id_tercero_cliente integer, id_sucursal integer, id_equipo integer, id_prioridad integer, id_usuario_asignado integer, descripcion text, fechaLimite text,
   nombreSolicitante text, telefonoSolicitante text, correoSolicitante text, id_tercero_proveedor integer, esUrgente integer default 0, horasEstimadas real, id_usuario_creo integer, fechacreacion text default current_timestamp, active integer default 1);
-insert into doc_documento values (1, 'doc_documento.solicitud', 'SOL', 1, 1, 1, 1, 1, 1, 1, null, 'El compresor hace ruido al arrancar', '2026-12-14', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, null, 2, '2026-12-01 08:00:00', 1);
-insert into doc_documento values (2, 'doc_documento.solicitud', 'SOL', 2, 1, 2, 1, 2, 2, 2, 1, 'La bomba no arranca', '2026-12-16', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, null, 2, '2026-12-02 09:30:00', 1);
-insert into doc_documento values (3, 'doc_documento.solicitud', 'SOL', 3, 1, 3, 1, 1, 1, 3, 1, 'Cambio de filtro', '2026-12-09', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, null, 2, '2026-12-02 10:00:00', 1);
-insert into doc_documento values (4, 'doc_documento.solicitud', 'SG', 1, 2, 5, 1, 2, 2, 2, null, 'Garantia de la bomba', '2026-12-18', 'Tatiana Tecnica', '3004445566', 'tatiana@cliente.test', null, 0, null, 3, '2026-12-03 11:00:00', 1);
+insert into doc_documento values (1, 'doc_documento.solicitud', 'SOL', 1, 1, 1, 1, 1, 1, 1, null, 'El compresor hace ruido al arrancar', '2026-12-14', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, 2.5, 2, '2026-12-01 08:00:00', 1);
+insert into doc_documento values (2, 'doc_documento.solicitud', 'SOL', 2, 1, 2, 1, 2, 2, 2, 1, 'La bomba no arranca', '2026-12-16', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, 4.25, 2, '2026-12-02 09:30:00', 1);
+insert into doc_documento values (3, 'doc_documento.solicitud', 'SOL', 3, 1, 3, 1, 1, 1, 3, 1, 'Cambio de filtro', '2026-12-09', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, null, 2, '2026-11-15 10:00:00', 1);
+insert into doc_documento values (4, 'doc_documento.solicitud', 'SG', 1, 2, 5, 1, 2, 2, 2, null, 'Garantia de la bomba', '2026-12-18', 'Tatiana Tecnica', '3004445566', 'tatiana@cliente.test', null, 0, null, 3, '2026-10-20 11:00:00', 1);
 insert into doc_documento values (5, 'doc_documento.ot', 'OTC', 1, 3, 7, 1, 1, 1, 1, 1, 'Revision del compresor', '2026-12-15', null, null, null, null, 0, null, 1, '2026-12-03 12:00:00', 1);
 create view doc_documento_solicitud as select d.id, d.prefijo || '-' || d.documento_numero as documento, d.prefijo, d.documento_numero, d.id_subtipoDocumento, st.subtipoDocumento as doc_subtipoDocumento_subtipoDocumento,
   d.id_tercero_cliente, t.tercero as ter_tercero_cliente_tercero, d.id_sucursal, s.sucursal as ter_sucursal_sucursal, d.id_equipo, eq.equipo as equ_equipo_equipo,
@@ -207,7 +207,17 @@ insert into gen_campo (tabla, campo, item, tipo, filtro, tablaRef, orden) values
 create table inv_catalogo (id integer primary key, catalogo text, active integer default 1);
 insert into inv_catalogo values (1, 'Filtro de aire GA-30', 1), (2, 'Aceite para compresor 5 L', 1), (3, 'Sello mecanico CR-10', 1);
 create table com_compraSugerida (id integer primary key, id_producto integer, id_proveedor integer, costo real, observaciones text not null default '', active integer default 1);
-insert into com_compraSugerida (id_producto, id_proveedor, costo, observaciones) values (1, 2, 85000, 'Entrega inmediata'), (1, 3, 79000, 'Bajo pedido'), (2, 2, 120000, ''), (3, 3, 230000, 'Importado');
+insert into com_compraSugerida (id_producto, id_proveedor, costo, observaciones) values (1, 2, 85000.5, 'Entrega inmediata'), (1, 3, 79000.25, 'Bajo pedido'), (2, 2, 120000, ''), (3, 3, 230000, 'Importado');
 create table doc_itemDocumento (id integer primary key, id_documento integer, id_catalogo integer, costoEjecutado real);
 create table rep_reporte (id integer primary key, reporte text, cabecera text, active integer default 1);
 insert into rep_reporte values (1, 'Formato de orden de compra', 'doc_documento_ordenCompra', 1);
+
+-- Indicators: each runs its query with the filter values as parameters (@<filter id>).
+create table rep_indicador (id integer primary key, reporte text, sp text, consulta text, active integer default 1);
+insert into rep_indicador values (1, 'Solicitudes por mes', 'rep_solicitudesMes',
+  'select strftime(''%Y-%m'', fechacreacion) as periodo, count(*) as valor from doc_documento where tabla = ''doc_documento.solicitud'' and date(fechacreacion) between @fechaInicial and @fechaFinal group by 1 order by 1', 1);
+insert into rep_indicador values (2, 'Costo promedio sugerido de un producto', 'rep_costoPromedio',
+  'select p.catalogo as periodo, round(avg(c.costo), 2) as valor from com_compraSugerida c join inv_catalogo p on p.id = c.id_producto where c.id_producto = @id_producto group by p.catalogo', 1);
+create table rep_indicadorFiltro (id integer primary key, id_indicador integer, campo text, item text, tipo text, idtipo text, tablaRef text, orden integer);
+insert into rep_indicadorFiltro (id_indicador, campo, item, tipo, idtipo, tablaRef, orden) values
+  (1, 'fechaInicial', 'Desde', 'fecha', 'date', null, 1), (1, 'fechaFinal', 'Hasta', 'fecha', 'date', null, 2), (2, 'id_producto', 'Producto', 'tabla', 'int', 'inv_catalogo', 1);

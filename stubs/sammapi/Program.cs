@@ -49,6 +49,8 @@ namespace sammapi
                         break;
                     case "api/docs/confirma":
                     case "api/util/adjunto":
+                    case "api/rep/obtenerindicadores":
+                    case "api/rep/ejecutarindicadores":
                         int l_int_usuario = f_int_usuarioToken(p_ctx.Request.Headers["Authorization"]);
                         if (l_int_usuario <= 0)
                         {
@@ -57,7 +59,9 @@ namespace sammapi
                         }
                         else
                         {
-                            l_str_respuesta = l_str_ruta == "api/docs/confirma" ? f_str_confirmar(JObject.Parse(l_str_cuerpo), l_int_usuario) : f_str_adjuntar(JObject.Parse(l_str_cuerpo));
+                            l_str_respuesta = l_str_ruta == "api/docs/confirma" ? f_str_confirmar(JObject.Parse(l_str_cuerpo), l_int_usuario)
+                                : l_str_ruta == "api/util/adjunto" ? f_str_adjuntar(JObject.Parse(l_str_cuerpo))
+                                : l_str_ruta == "api/rep/obtenerindicadores" ? f_str_indicadores() : f_str_ejecutarIndicador(JObject.Parse(l_str_cuerpo));
                         }
                         break;
                     default:
@@ -141,6 +145,54 @@ namespace sammapi
                 File.WriteAllBytes(Path.Combine(l_str_carpeta, Path.GetFileName((string)l_job_archivo["nombre"])), Convert.FromBase64String((string)l_job_archivo["base64"]));
             }
             return "{\"respuesta\":200,\"mensaje\":\"Adjuntos guardados\"}";
+        }
+
+        /// <summary>
+        /// Indicadores con sus filtros como los lee ControlSamm, mas idtipo.
+        /// </summary>
+        public static string f_str_indicadores()
+        {
+            JArray l_jar = new JArray();
+            foreach (DataRow l_dtr in BaseDatos.f_dtt_consultar("select id, reporte, sp from rep_indicador where active=1 order by id").Rows)
+            {
+                JArray l_jar_filtros = new JArray();
+                foreach (DataRow l_dtr_filtro in BaseDatos.f_dtt_consultar("select * from rep_indicadorFiltro where id_indicador=@p0 order by orden", l_dtr["id"]).Rows)
+                {
+                    JObject l_job_filtro = new JObject { { "id", l_dtr_filtro["campo"].ToString() }, { "item", l_dtr_filtro["item"].ToString() }, { "tipo", l_dtr_filtro["tipo"].ToString() },
+                        { "filtro", "" }, { "idtipo", l_dtr_filtro["idtipo"].ToString() } };
+                    if (l_dtr_filtro["tablaRef"] != DBNull.Value) l_job_filtro.Add("tabla", l_dtr_filtro["tablaRef"].ToString());
+                    l_jar_filtros.Add(l_job_filtro);
+                }
+                l_jar.Add(new JObject { { "id", l_dtr["id"].ToString() }, { "reporte", l_dtr["reporte"].ToString() }, { "sp", l_dtr["sp"].ToString() }, { "filtros", l_jar_filtros } });
+            }
+            return l_jar.ToString(Newtonsoft.Json.Formatting.None);
+        }
+
+        /// <summary>
+        /// Ejecuta la consulta del indicador con los filtros como parametros; una fila sale como
+        /// objeto y varias como arreglo, como en la conversion de un DataSet a JSON.
+        /// </summary>
+        public static string f_str_ejecutarIndicador(JObject p_job_cuerpo)
+        {
+            string l_str_sp = (string)p_job_cuerpo["sp"];
+            string l_str_consulta = (string)BaseDatos.f_obj_escalar("select consulta from rep_indicador where sp=@p0", l_str_sp);
+            System.Collections.Generic.List<object> l_lst_valores = new System.Collections.Generic.List<object>();
+            foreach (JObject l_job_filtro in (JArray)p_job_cuerpo["filtros"])
+            {
+                l_str_consulta = l_str_consulta.Replace("@" + (string)l_job_filtro["parametro"], "@p" + l_lst_valores.Count);
+                l_lst_valores.Add((string)l_job_filtro["valor"]);
+            }
+            JArray l_jar_filas = new JArray();
+            foreach (DataRow l_dtr in BaseDatos.f_dtt_consultar(l_str_consulta, l_lst_valores.ToArray()).Rows)
+            {
+                l_jar_filas.Add(new JObject { { "periodo", l_dtr["periodo"].ToString() }, { "valor", Convert.ToDouble(l_dtr["valor"]) } });
+            }
+            JObject l_job_datos = new JObject();
+            if (l_jar_filas.Count > 0)
+            {
+                l_job_datos.Add(l_str_sp, l_jar_filas.Count == 1 ? l_jar_filas[0] : l_jar_filas);
+            }
+            return new JObject { { "NewDataSet", l_job_datos } }.ToString(Newtonsoft.Json.Formatting.None);
         }
 
         private static string f_str_version()
