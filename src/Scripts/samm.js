@@ -398,6 +398,39 @@ function s_ejecutarIndicador() {
     });
 }
 
+// Asistente de compras: una orden por proveedor elegido y el enlace al PDF de cada una.
+function s_crearOrdenesCompra() {
+    var l_job = { subtipoDoc: document.getElementById('bus_subtipoOC').value, productos: [] };
+    var l_arr = document.querySelectorAll('input.chkCompra');
+    for (var i = 0; i < l_arr.length; i++) {
+        if (!l_arr[i].checked) { continue; }
+        var l_str_producto = l_arr[i].getAttribute('data-producto');
+        var l_str_proveedor = document.getElementById('bus_proveedor_' + l_str_producto).value;
+        var l_arr_costos = document.querySelectorAll('.proveedor_' + l_str_producto + '[data-proveedor="' + l_str_proveedor + '"]');
+        l_job.productos.push({ id_producto: l_str_producto, id_proveedor: l_str_proveedor, costo: l_arr_costos.length ? l_arr_costos[0].getAttribute('data-costo') : '0' });
+    }
+    s_postJson('/AsistenteCompras/CrearOrdenesCompra', l_job, function (p_str_texto) {
+        var l_str_respuesta = JSON.parse(p_str_texto);
+        if (l_str_respuesta.indexOf('error|') === 0) {
+            document.getElementById('lbl_respuestaCompras').textContent = l_str_respuesta.split('|')[1];
+            return;
+        }
+        var l_arr_ordenes = JSON.parse(l_str_respuesta);
+        var l_ul = document.getElementById('ul_ordenesCompra');
+        for (var j = 0; j < l_arr_ordenes.length; j++) {
+            l_ul.insertAdjacentHTML('beforeend', '<li><a href="' + l_arr_ordenes[j].url + '" target="_blank">' + l_arr_ordenes[j].documento
+                + '</a> <a href="#" onclick="s_abrirPdfOrden(' + l_arr_ordenes[j].id + '); return false;">PDF</a></li>');
+        }
+    });
+}
+
+function s_abrirPdfOrden(p_str_id) {
+    s_peticion('POST', '/AsistenteCompras/ObtenerLinkPdf', 'p_str_id=' + p_str_id, 'application/x-www-form-urlencoded', function (p_str_texto) {
+        var l_str_respuesta = JSON.parse(p_str_texto);
+        if (l_str_respuesta.indexOf('error|') === 0) { document.getElementById('lbl_respuestaCompras').textContent = l_str_respuesta.split('|')[1]; } else { window.open(l_str_respuesta, '_blank'); }
+    });
+}
+
 // Botones de cada fila de las grillas de documentos.
 function s_abrirInfoAdicional(p_str_id) {
     s_cargarContenido('/Atributos/InfoAdicional?id_documento=' + p_str_id);

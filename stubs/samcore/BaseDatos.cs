@@ -129,7 +129,7 @@ namespace samcore
             {
                 object l_obj = l_arr_fila[p_int_columna];
                 if (l_obj == null || l_obj == DBNull.Value) continue;
-                Type l_typ_valor = l_obj is long || l_obj is int ? typeof(long) : l_obj is double || l_obj is decimal ? typeof(double) : l_obj is bool ? typeof(bool) : l_obj is byte[] ? typeof(byte[]) : typeof(string);
+                Type l_typ_valor = l_obj is long || l_obj is int ? typeof(long) : l_obj is double || l_obj is float || l_obj is decimal ? typeof(double) : l_obj is bool ? typeof(bool) : l_obj is byte[] ? typeof(byte[]) : typeof(string);
                 if (l_typ == null) l_typ = l_typ_valor;
                 else if (l_typ != l_typ_valor) l_typ = (l_typ == typeof(long) || l_typ == typeof(double)) && (l_typ_valor == typeof(long) || l_typ_valor == typeof(double)) ? typeof(double) : typeof(string);
             }
@@ -277,8 +277,8 @@ namespace samcore
                 if (l_str_columna != "id" && p_job[l_str_columna] != null)
                 {
                     l_lst_columnas.Add(l_str_columna);
-                    string l_str_valor = p_job[l_str_columna].ToString();
-                    l_lst_valores.Add(l_str_columna.StartsWith("id_") && l_str_valor == "" ? null : l_str_valor);
+                    object l_obj_valor = f_obj_valorJson(p_job[l_str_columna]);
+                    l_lst_valores.Add(l_str_columna.StartsWith("id_") && "".Equals(l_obj_valor) ? null : l_obj_valor);
                 }
             }
             string l_str_id = p_job["id"] == null ? "" : p_job["id"].ToString();
@@ -296,6 +296,24 @@ namespace samcore
                 return Convert.ToInt32(l_str_id);
             }
             return f_int_insertar("insert into " + p_str_tabla + " (" + string.Join(", ", l_lst_columnas) + ") values (" + string.Join(", ", l_lst_columnas.Select((c, i) => "@p" + i)) + ")", l_lst_valores.ToArray());
+        }
+
+        /// <summary>
+        /// Valor de un JSON para un parametro: numeros y fechas sin depender de la cultura.
+        /// </summary>
+        public static object f_obj_valorJson(Newtonsoft.Json.Linq.JToken p_tok)
+        {
+            switch (p_tok.Type)
+            {
+                case Newtonsoft.Json.Linq.JTokenType.Integer:
+                    return (long)p_tok;
+                case Newtonsoft.Json.Linq.JTokenType.Float:
+                    return (double)p_tok;
+                case Newtonsoft.Json.Linq.JTokenType.Date:
+                    return ((DateTime)p_tok).ToString("yyyy-MM-dd");
+                default:
+                    return p_tok.ToString();
+            }
         }
 
         /// <summary>

@@ -131,7 +131,7 @@ namespace samcore
     {
         protected readonly int t_int_usuario;
         private static readonly string[] t_arr_campos = { "id_tercero_cliente", "id_sucursal", "id_equipo", "id_prioridad", "id_usuario_asignado", "descripcion",
-            "fechaLimite", "nombreSolicitante", "telefonoSolicitante", "correoSolicitante", "id_tercero_proveedor", "esUrgente", "horasEstimadas" };
+            "fechaLimite", "nombreSolicitante", "telefonoSolicitante", "correoSolicitante", "id_tercero_proveedor", "esUrgente", "horasEstimadas", "fechaSugerida_fh", "id_formaPago", "costo" };
 
         protected DocumentoBase(int p_int_usuario)
         {
@@ -142,7 +142,7 @@ namespace samcore
         {
             JToken l_tok = p_job[p_str_campo];
             if (l_tok == null || l_tok.Type == JTokenType.Null || l_tok.ToString() == "") return DBNull.Value;
-            return p_str_campo.StartsWith("id_") ? (object)Convert.ToInt32(l_tok.ToString()) : l_tok.ToString();
+            return p_str_campo.StartsWith("id_") ? Convert.ToInt32(l_tok.ToString()) : BaseDatos.f_obj_valorJson(l_tok);
         }
 
         /// <summary>

@@ -24,6 +24,7 @@ insert into seg_funcionalidad values (2, 'Equipos', 'Index/Samm', 'build', 0, 2,
 insert into seg_funcionalidad values (3, 'Configuracion', '', 'settings', 0, 3, 'mn_configuracion', '');
 insert into seg_funcionalidad values (4, 'Maestros', 'Index/Maestros', 'list', 3, 1, '', '');
 insert into seg_funcionalidad values (5, 'Integracion', 'Index/Sincronizador', 'sync', 3, 2, '', '');
+insert into seg_funcionalidad values (6, 'Asistente de compras', 'Index/AsistenteCompras', 'shopping_cart', 0, 4, '', '');
 insert into seg_funcionalidad values (7, 'Cambiar clave', 'USUARIO', 'vpn_key', 0, 1, '', 'location.href=''/Login/ActualizacionClave''; return false;');
 insert into seg_funcionalidad values (8, 'Acerca de', 'USUARIO', 'info', 0, 2, '', 's_cargarContenido(''/Login/Acerca''); return false;');
 insert into seg_funcionalidad values (9, 'Salir', 'USUARIO', 'exit_to_app', 0, 3, '', 'location.href=''/Login/salir''; return false;');
@@ -78,12 +79,12 @@ create view equ_equipo_consulta as select e.id, e.equipo, e.codigo as equipo_cod
 -- Documents (requests, work orders, purchase orders) and their views.
 create table doc_documento (id integer primary key, tabla text, prefijo text, documento_numero integer, id_subtipoDocumento integer, id_estadoTipoDocumento integer,
   id_tercero_cliente integer, id_sucursal integer, id_equipo integer, id_prioridad integer, id_usuario_asignado integer, descripcion text, fechaLimite text,
-  nombreSolicitante text, telefonoSolicitante text, correoSolicitante text, id_tercero_proveedor integer, esUrgente integer default 0, horasEstimadas real, id_usuario_creo integer, fechacreacion text default current_timestamp, active integer default 1);
-insert into doc_documento values (1, 'doc_documento.solicitud', 'SOL', 1, 1, 1, 1, 1, 1, 1, null, 'El compresor hace ruido al arrancar', '2026-12-14', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, 2.5, 2, '2026-12-01 08:00:00', 1);
-insert into doc_documento values (2, 'doc_documento.solicitud', 'SOL', 2, 1, 2, 1, 2, 2, 2, 1, 'La bomba no arranca', '2026-12-16', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, 4.25, 2, '2026-12-02 09:30:00', 1);
-insert into doc_documento values (3, 'doc_documento.solicitud', 'SOL', 3, 1, 3, 1, 1, 1, 3, 1, 'Cambio de filtro', '2026-12-09', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, null, 2, '2026-11-15 10:00:00', 1);
-insert into doc_documento values (4, 'doc_documento.solicitud', 'SG', 1, 2, 5, 1, 2, 2, 2, null, 'Garantia de la bomba', '2026-12-18', 'Tatiana Tecnica', '3004445566', 'tatiana@cliente.test', null, 0, null, 3, '2026-10-20 11:00:00', 1);
-insert into doc_documento values (5, 'doc_documento.ot', 'OTC', 1, 3, 7, 1, 1, 1, 1, 1, 'Revision del compresor', '2026-12-15', null, null, null, null, 0, null, 1, '2026-12-03 12:00:00', 1);
+  nombreSolicitante text, telefonoSolicitante text, correoSolicitante text, id_tercero_proveedor integer, esUrgente integer default 0, horasEstimadas double, fechaSugerida_fh text, id_formaPago integer, costo double, id_usuario_creo integer, fechacreacion text default current_timestamp, active integer default 1);
+insert into doc_documento values (1, 'doc_documento.solicitud', 'SOL', 1, 1, 1, 1, 1, 1, 1, null, 'El compresor hace ruido al arrancar', '2026-12-14', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, 2.5, null, null, null, 2, '2026-12-01 08:00:00', 1);
+insert into doc_documento values (2, 'doc_documento.solicitud', 'SOL', 2, 1, 2, 1, 2, 2, 2, 1, 'La bomba no arranca', '2026-12-16', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, 4.25, null, null, null, 2, '2026-12-02 09:30:00', 1);
+insert into doc_documento values (3, 'doc_documento.solicitud', 'SOL', 3, 1, 3, 1, 1, 1, 3, 1, 'Cambio de filtro', '2026-12-09', 'Carlos Cliente', '3001112233', 'carlos@cliente.test', null, 0, null, null, null, null, 2, '2026-11-15 10:00:00', 1);
+insert into doc_documento values (4, 'doc_documento.solicitud', 'SG', 1, 2, 5, 1, 2, 2, 2, null, 'Garantia de la bomba', '2026-12-18', 'Tatiana Tecnica', '3004445566', 'tatiana@cliente.test', null, 0, null, null, null, null, 3, '2026-10-20 11:00:00', 1);
+insert into doc_documento values (5, 'doc_documento.ot', 'OTC', 1, 3, 7, 1, 1, 1, 1, 1, 'Revision del compresor', '2026-12-15', null, null, null, null, 0, null, null, null, null, 1, '2026-12-03 12:00:00', 1);
 create view doc_documento_solicitud as select d.id, d.prefijo || '-' || d.documento_numero as documento, d.prefijo, d.documento_numero, d.id_subtipoDocumento, st.subtipoDocumento as doc_subtipoDocumento_subtipoDocumento,
   d.id_tercero_cliente, t.tercero as ter_tercero_cliente_tercero, d.id_sucursal, s.sucursal as ter_sucursal_sucursal, d.id_equipo, eq.equipo as equ_equipo_equipo,
   d.id_prioridad, p.prioridad as doc_prioridad_prioridad, d.descripcion, d.fechaLimite, d.nombreSolicitante, d.telefonoSolicitante, d.correoSolicitante, d.esUrgente, d.horasEstimadas,
@@ -206,9 +207,9 @@ insert into gen_campo (tabla, campo, item, tipo, filtro, tablaRef, orden) values
 -- Purchases: products, suggested purchases per supplier, order items, report templates.
 create table inv_catalogo (id integer primary key, catalogo text, active integer default 1);
 insert into inv_catalogo values (1, 'Filtro de aire GA-30', 1), (2, 'Aceite para compresor 5 L', 1), (3, 'Sello mecanico CR-10', 1);
-create table com_compraSugerida (id integer primary key, id_producto integer, id_proveedor integer, costo real, observaciones text not null default '', active integer default 1);
+create table com_compraSugerida (id integer primary key, id_producto integer, id_proveedor integer, costo double, observaciones text not null default '', active integer default 1);
 insert into com_compraSugerida (id_producto, id_proveedor, costo, observaciones) values (1, 2, 85000.5, 'Entrega inmediata'), (1, 3, 79000.25, 'Bajo pedido'), (2, 2, 120000, ''), (3, 3, 230000, 'Importado');
-create table doc_itemDocumento (id integer primary key, id_documento integer, id_catalogo integer, costoEjecutado real);
+create table doc_itemDocumento (id integer primary key, id_documento integer, id_catalogo integer, costoEjecutado double);
 create table rep_reporte (id integer primary key, reporte text, cabecera text, active integer default 1);
 insert into rep_reporte values (1, 'Formato de orden de compra', 'doc_documento_ordenCompra', 1);
 

@@ -35,12 +35,26 @@ namespace sammapi
         {
             string l_str_respuesta;
             int l_int_estado = 200;
+            string l_str_tipo = "application/json; charset=utf-8";
             try
             {
                 string l_str_cuerpo = new StreamReader(p_ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
                 string l_str_ruta = p_ctx.Request.Url.AbsolutePath.TrimStart('/').ToLowerInvariant();
+                string l_str_archivo = Path.Combine(t_str_sitioFisico, Uri.UnescapeDataString(p_ctx.Request.Url.AbsolutePath.TrimStart('/')));
+                if (l_str_ruta.StartsWith("archivos/") && !l_str_ruta.Contains("..") && File.Exists(l_str_archivo))
+                {
+                    byte[] l_arr_archivo = File.ReadAllBytes(l_str_archivo);
+                    p_ctx.Response.ContentType = "application/octet-stream";
+                    p_ctx.Response.OutputStream.Write(l_arr_archivo, 0, l_arr_archivo.Length);
+                    p_ctx.Response.Close();
+                    return;
+                }
                 switch (l_str_ruta)
                 {
+                    case "servicios/cli/info_sammweb.asmx":
+                        l_str_tipo = "text/xml; charset=utf-8";
+                        l_str_respuesta = f_str_pathReporteDocumento(System.Xml.Linq.XDocument.Parse(l_str_cuerpo));
+                        break;
                     case "api/login/authenticate":
                         l_str_respuesta = f_str_autenticar(JObject.Parse(l_str_cuerpo));
                         break;
@@ -77,7 +91,7 @@ namespace sammapi
             }
             byte[] l_arr = Encoding.UTF8.GetBytes(l_str_respuesta);
             p_ctx.Response.StatusCode = l_int_estado;
-            p_ctx.Response.ContentType = "application/json; charset=utf-8";
+            p_ctx.Response.ContentType = l_str_tipo;
             p_ctx.Response.OutputStream.Write(l_arr, 0, l_arr.Length);
             p_ctx.Response.Close();
         }
@@ -193,6 +207,26 @@ namespace sammapi
                 l_job_datos.Add(l_str_sp, l_jar_filas.Count == 1 ? l_jar_filas[0] : l_jar_filas);
             }
             return new JObject { { "NewDataSet", l_job_datos } }.ToString(Newtonsoft.Json.Formatting.None);
+        }
+
+        /// <summary>
+        /// Servicio SOAP del sitio anterior: escribe un archivo marcador del reporte del documento
+        /// en archivos/rep_reporte/plantilla/ y responde su ruta con separadores \.
+        /// </summary>
+        public static string f_str_pathReporteDocumento(System.Xml.Linq.XDocument p_xdc_cuerpo)
+        {
+            Func<string, string> l_fn_valor = p_str_nombre => System.Linq.Enumerable.First(System.Linq.Enumerable.Where(p_xdc_cuerpo.Descendants(), e => e.Name.LocalName == p_str_nombre)).Value;
+            int l_int_id = Convert.ToInt32(l_fn_valor("p_int_id"));
+            int l_int_plantilla = Convert.ToInt32(l_fn_valor("p_int_plantilla"));
+            object l_obj_documento = BaseDatos.f_obj_escalar("select prefijo || '-' || documento_numero from doc_documento where id=@p0", l_int_id);
+            string l_str_carpeta = Path.Combine(t_str_sitioFisico, "archivos", "rep_reporte", l_int_plantilla.ToString());
+            Directory.CreateDirectory(l_str_carpeta);
+            string l_str_archivo = "documento_" + l_int_id + ".pdf";
+            File.WriteAllText(Path.Combine(l_str_carpeta, l_str_archivo), "Reporte " + l_int_plantilla + " del documento " + l_obj_documento + " (marcador del renderizador de reportes)");
+            string l_str_ruta = (t_str_sitioFisico.TrimEnd('/') + "/archivos/rep_reporte/" + l_int_plantilla + "/" + l_str_archivo).Replace('/', '\\');
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                + "<f_str_pathReporteDocumentoResponse xmlns=\"http://tempuri.org/\"><f_str_pathReporteDocumentoResult>" + System.Security.SecurityElement.Escape(l_str_ruta)
+                + "</f_str_pathReporteDocumentoResult></f_str_pathReporteDocumentoResponse></soap:Body></soap:Envelope>";
         }
 
         private static string f_str_version()
