@@ -43,6 +43,7 @@ function s_cargarEn(p_str_id, p_str_url, p_fn_listo) {
 // Muestra el contenido de una URL en el contenedor emergente del layout.
 function s_cargarContenido(p_str_url, p_fn_listo) {
     document.getElementById('div_ventanaEmergente').style.display = 'block';
+    document.getElementById('div_contenidoEmergente').innerHTML = '';
     s_cargarEn('div_contenidoEmergente', p_str_url, p_fn_listo);
 }
 
@@ -103,7 +104,8 @@ document.addEventListener('focusin', function (p_evt) {
 
 document.addEventListener('change', function (p_evt) {
     var l_txt = p_evt.target;
-    if (!l_txt.classList || !l_txt.classList.contains('autocomplete')) { return; }
+    if (!l_txt.classList || !l_txt.classList.contains('autocomplete') || l_txt.getAttribute('data-ultimo') === l_txt.value) { return; }
+    l_txt.setAttribute('data-ultimo', l_txt.value);
     var l_str_id = l_txt.id.substring(4);
     var l_arr = fp_arr_coleccion(l_str_id);
     var l_str_valor = '';
