@@ -251,8 +251,6 @@ namespace samcore.Comercial
 
         public string f_str_crearOrdenCompra(JObject p_job_documento, out doc_documento_ordenCompra p_obj_ordenCompra)
         {
-            int l_int_id, l_int_numero;
-            string l_str_prefijo;
             p_obj_ordenCompra = new doc_documento_ordenCompra();
             JArray l_jar_items = p_job_documento["doc_itemDocumento"] as JArray;
             if (l_jar_items == null || l_jar_items.Count == 0)
@@ -260,18 +258,12 @@ namespace samcore.Comercial
                 return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "ordenSinItems");
             }
             p_job_documento.Remove("id");
-            string l_str_respuesta = f_str_guardar("doc_documento.ordenCompra", p_job_documento, out l_int_id, out l_str_prefijo, out l_int_numero);
-            if (l_int_id > 0)
+            string l_str_respuesta = f_str_guardar("doc_documento.ordenCompra", p_job_documento, p_obj_ordenCompra);
+            for (int i = 0; p_obj_ordenCompra.a_int_id > 0 && i < l_jar_items.Count; i++)
             {
-                foreach (JObject l_job_item in l_jar_items)
-                {
-                    BaseDatos.f_int_ejecutar("insert into doc_itemDocumento (id_documento, id_catalogo, costoEjecutado) values (@p0, @p1, @p2)",
-                        l_int_id, (int)l_job_item["id_catalogo"], (double)l_job_item["costoEjecutado"]);
-                }
+                BaseDatos.f_int_ejecutar("insert into doc_itemDocumento (id_documento, id_catalogo, costoEjecutado) values (@p0, @p1, @p2)",
+                    p_obj_ordenCompra.a_int_id, (int)l_jar_items[i]["id_catalogo"], (double)l_jar_items[i]["costoEjecutado"]);
             }
-            p_obj_ordenCompra.a_int_id = l_int_id;
-            p_obj_ordenCompra.a_str_prefijo = l_str_prefijo;
-            p_obj_ordenCompra.a_int_documento_numero = l_int_numero;
             return l_str_respuesta;
         }
     }

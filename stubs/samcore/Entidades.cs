@@ -93,25 +93,26 @@ namespace capadatos.samm_datos
         }
     }
 
-    public class doc_documento_ordenCompra
+    /// <summary>
+    /// Documento guardado: id, prefijo y numero.
+    /// </summary>
+    public class doc_documentoNumerado
     {
         public int a_int_id;
         public string a_str_prefijo;
         public int a_int_documento_numero;
     }
 
-    public class doc_documento_solicitud
+    public class doc_documento_ordenCompra : doc_documentoNumerado
     {
-        public int a_int_id;
-        public string a_str_prefijo;
-        public int a_int_documento_numero;
     }
 
-    public class doc_documento_ot
+    public class doc_documento_solicitud : doc_documentoNumerado
     {
-        public int a_int_id;
-        public string a_str_prefijo;
-        public int a_int_documento_numero;
+    }
+
+    public class doc_documento_ot : doc_documentoNumerado
+    {
     }
 
     public class equ_analisisFalla

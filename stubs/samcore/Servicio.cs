@@ -149,9 +149,8 @@ namespace samcore
         /// Crea el documento (o actualiza el que nombra "id"): numero siguiente de su prefijo,
         /// estado inicial del subtipo y sus atributos. Responde ok|id|prefijo-numero o error|mensaje.
         /// </summary>
-        protected string f_str_guardar(string p_str_tabla, JObject p_job, out int p_int_id, out string p_str_prefijo, out int p_int_numero)
+        protected string f_str_guardar(string p_str_tabla, JObject p_job, doc_documentoNumerado p_obj_documento)
         {
-            p_int_id = 0; p_str_prefijo = ""; p_int_numero = 0;
             int l_int_id = p_job["id"] == null || p_job["id"].ToString() == "" ? 0 : Convert.ToInt32(p_job["id"].ToString());
             if (l_int_id > 0)
             {
@@ -164,8 +163,8 @@ namespace samcore
                 {
                     BaseDatos.f_int_ejecutar("update doc_documento set " + l_str_campo + "=@p0 where id=@p1", fp_obj_valor(p_job, l_str_campo), l_int_id);
                 }
-                p_str_prefijo = l_dtt_doc.Rows[0]["prefijo"].ToString();
-                p_int_numero = Convert.ToInt32(l_dtt_doc.Rows[0]["documento_numero"]);
+                p_obj_documento.a_str_prefijo = l_dtt_doc.Rows[0]["prefijo"].ToString();
+                p_obj_documento.a_int_documento_numero = Convert.ToInt32(l_dtt_doc.Rows[0]["documento_numero"]);
             }
             else
             {
@@ -183,9 +182,9 @@ namespace samcore
                 {
                     return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "subtipoInvalido");
                 }
-                p_str_prefijo = l_dtt_subtipo.Rows[0]["prefijo"].ToString();
-                p_int_numero = Convert.ToInt32(BaseDatos.f_obj_escalar("select coalesce(max(documento_numero), 0) + 1 from doc_documento where prefijo=@p0", p_str_prefijo));
-                List<object> l_lst_valores = new List<object> { p_str_tabla, p_str_prefijo, p_int_numero, l_obj_subtipo, l_dtt_subtipo.Rows[0]["estado"], t_int_usuario };
+                p_obj_documento.a_str_prefijo = l_dtt_subtipo.Rows[0]["prefijo"].ToString();
+                p_obj_documento.a_int_documento_numero = Convert.ToInt32(BaseDatos.f_obj_escalar("select coalesce(max(documento_numero), 0) + 1 from doc_documento where prefijo=@p0", p_obj_documento.a_str_prefijo));
+                List<object> l_lst_valores = new List<object> { p_str_tabla, p_obj_documento.a_str_prefijo, p_obj_documento.a_int_documento_numero, l_obj_subtipo, l_dtt_subtipo.Rows[0]["estado"], t_int_usuario };
                 l_lst_valores.AddRange(t_arr_campos.Select(c => fp_obj_valor(p_job, c)));
                 l_int_id = BaseDatos.f_int_insertar("insert into doc_documento (tabla, prefijo, documento_numero, id_subtipoDocumento, id_estadoTipoDocumento, id_usuario_creo, "
                     + string.Join(", ", t_arr_campos) + ") values (" + string.Join(", ", l_lst_valores.Select((v, i) => "@p" + i)) + ")", l_lst_valores.ToArray());
@@ -196,8 +195,8 @@ namespace samcore
             {
                 Atributo.s_guardarValores(l_int_id, (JArray)p_job["atributos"]);
             }
-            p_int_id = l_int_id;
-            return "ok|" + l_int_id + "|" + p_str_prefijo + "-" + p_int_numero;
+            p_obj_documento.a_int_id = l_int_id;
+            return "ok|" + l_int_id + "|" + p_obj_documento.a_str_prefijo + "-" + p_obj_documento.a_int_documento_numero;
         }
     }
 
@@ -228,11 +227,8 @@ namespace samcore
 
         public string f_str_crearSolicitud(JObject p_job_documento, out doc_documento_solicitud p_obj_solicitud)
         {
-            int l_int_id, l_int_numero;
-            string l_str_prefijo;
-            string l_str_respuesta = f_str_guardar("doc_documento.solicitud", p_job_documento, out l_int_id, out l_str_prefijo, out l_int_numero);
-            p_obj_solicitud = new doc_documento_solicitud { a_int_id = l_int_id, a_str_prefijo = l_str_prefijo, a_int_documento_numero = l_int_numero };
-            return l_str_respuesta;
+            p_obj_solicitud = new doc_documento_solicitud();
+            return f_str_guardar("doc_documento.solicitud", p_job_documento, p_obj_solicitud);
         }
 
         public DataTable f_dtt_consultarSolicitud(string p_str_filtro, string p_str_campos, string p_str_orden, string p_str_eid)
@@ -257,11 +253,8 @@ namespace samcore
 
         public string f_str_crearOT(JObject p_job_documento, out doc_documento_ot p_obj_ot)
         {
-            int l_int_id, l_int_numero;
-            string l_str_prefijo;
-            string l_str_respuesta = f_str_guardar("doc_documento.ot", p_job_documento, out l_int_id, out l_str_prefijo, out l_int_numero);
-            p_obj_ot = new doc_documento_ot { a_int_id = l_int_id, a_str_prefijo = l_str_prefijo, a_int_documento_numero = l_int_numero };
-            return l_str_respuesta;
+            p_obj_ot = new doc_documento_ot();
+            return f_str_guardar("doc_documento.ot", p_job_documento, p_obj_ot);
         }
     }
 
