@@ -47,7 +47,8 @@ namespace samcore
                 if (l_dtr["valor"] != DBNull.Value)
                 {
                     l_job.Add("Valor", l_dtr["valor"].ToString());
-                    DataRow[] l_arr_opcion = l_dtt_opciones.Select("id=" + Convert.ToInt64(l_dtr["valor"] is string && long.TryParse((string)l_dtr["valor"], out long l_lng) ? l_lng : -1));
+                    long l_lng_opcion;
+                    DataRow[] l_arr_opcion = long.TryParse(l_dtr["valor"].ToString(), out l_lng_opcion) ? l_dtt_opciones.Select("id=" + l_lng_opcion) : new DataRow[0];
                     l_job.Add("ValorTexto", l_arr_opcion.Length > 0 ? l_arr_opcion[0]["opcion"].ToString() : l_dtr["valor"].ToString());
                 }
                 l_jar.Add(l_job);
