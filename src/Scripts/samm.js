@@ -204,9 +204,7 @@ function s_guardarDocumento(p_str_url, p_str_idContenedor) {
     s_postJson(p_str_url, fp_job_recogerCampos(p_str_idContenedor), function (p_str_texto) {
         var l_str_respuesta = JSON.parse(p_str_texto);
         document.getElementById('lbl_respuestaDocumento').textContent = l_str_respuesta;
-        if (l_str_respuesta.indexOf('ok|') === 0 && document.getElementById('div_misSolicitudes')) {
-            s_cargarEn('div_misSolicitudes', '/MisSolicitudes/ObtenerMisSolicitudes');
-        }
+        if (l_str_respuesta.indexOf('ok|') === 0) { s_recargarMisSolicitudes(); }
     });
 }
 
