@@ -486,6 +486,11 @@ document.addEventListener('change', function (p_evt) {
     });
 });
 
+function fp_s_mensajeEstado(p_div, p_str_mensaje) {
+    if (!document.getElementById('lbl_respuestaEstado')) { p_div.insertAdjacentHTML('beforeend', '<p id="lbl_respuestaEstado"></p>'); }
+    document.getElementById('lbl_respuestaEstado').textContent = p_str_mensaje;
+}
+
 // Cambio de estado: valida los campos obligatorios y publica en multipart el JSON primero y
 // luego los archivos.
 function s_guardarCambioEstado() {
@@ -494,8 +499,7 @@ function s_guardarCambioEstado() {
     for (var i = 0; i < l_arr_obligatorios.length; i++) {
         if (!l_arr_obligatorios[i].value) {
             l_arr_obligatorios[i].focus();
-            document.getElementById('lbl_respuestaEstado') ? 0 : l_div.insertAdjacentHTML('beforeend', '<p id="lbl_respuestaEstado"></p>');
-            document.getElementById('lbl_respuestaEstado').textContent = 'Complete los campos obligatorios';
+            fp_s_mensajeEstado(l_div, 'Complete los campos obligatorios');
             return;
         }
     }
@@ -514,8 +518,7 @@ function s_guardarCambioEstado() {
             s_cerrarVentanaEmergente();
             s_recargarMisSolicitudes();
         } else {
-            document.getElementById('lbl_respuestaEstado') ? 0 : l_div.insertAdjacentHTML('beforeend', '<p id="lbl_respuestaEstado"></p>');
-            document.getElementById('lbl_respuestaEstado').textContent = l_str_respuesta;
+            fp_s_mensajeEstado(l_div, l_str_respuesta);
         }
     });
 }
