@@ -55,22 +55,19 @@ namespace samcore
                 return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "fallaNoExiste");
             }
             p_job_analisis.Remove("id");
-            p_obj_analisis.a_int_id = BaseDatos.f_int_guardarRegistro("equ_analisisFalla", p_job_analisis);
-            return "ok|" + p_obj_analisis.a_int_id;
+            return Maestro.f_str_guardar("equ_analisisFalla", p_job_analisis, out p_obj_analisis.a_int_id);
         }
 
         public string f_str_actualizarAnalisisFalla(JObject p_job_analisis, out equ_analisisFalla p_obj_analisis)
         {
             p_obj_analisis = new equ_analisisFalla();
-            p_obj_analisis.a_int_id = BaseDatos.f_int_guardarRegistro("equ_analisisFalla", p_job_analisis);
-            return p_obj_analisis.a_int_id > 0 ? "ok|" + p_obj_analisis.a_int_id : "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste");
+            return Maestro.f_str_guardar("equ_analisisFalla", p_job_analisis, out p_obj_analisis.a_int_id);
         }
 
         public bool f_bol_eliminarAnalisisFalla(int p_int_id, out string p_str_mensaje)
         {
-            bool l_bol = BaseDatos.f_int_ejecutar("delete from equ_analisisFalla where id=@p0", p_int_id) > 0;
-            p_str_mensaje = l_bol ? "ok|" + p_int_id : "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste");
-            return l_bol;
+            p_str_mensaje = Maestro.f_str_eliminar("equ_analisisFalla", p_int_id);
+            return p_str_mensaje.StartsWith("ok|");
         }
 
         public string f_str_crearFalla(JObject p_job_falla, out equ_falla p_obj_falla)
@@ -81,13 +78,13 @@ namespace samcore
                 return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "fallaSinNombre");
             }
             p_job_falla.Remove("id");
-            p_obj_falla.a_int_id = BaseDatos.f_int_guardarRegistro("equ_falla", p_job_falla);
-            return "ok|" + p_obj_falla.a_int_id;
+            return Maestro.f_str_guardar("equ_falla", p_job_falla, out p_obj_falla.a_int_id);
         }
     }
 
     /// <summary>
-    /// Consulta, guardado y borrado de los maestros, con la respuesta de Miscelanea.
+    /// Consulta, guardado y borrado de registros: los maestros responden con Miscelanea, los demas
+    /// con ok|id o error|mensaje.
     /// </summary>
     internal static class Maestro
     {
@@ -105,9 +102,25 @@ namespace samcore
 
         public static JObject f_job_eliminar(string p_str_tabla, int p_int_id)
         {
-            return BaseDatos.f_int_ejecutar("delete from " + p_str_tabla + " where id=@p0", p_int_id) > 0
+            return fp_bol_eliminar(p_str_tabla, p_int_id)
                 ? Miscelanea.f_job_generarRespuesta(1, p_int_id.ToString(), Aplicacion.f_str_textoRecurso("res_mensajes", "registroEliminado"), "")
                 : Miscelanea.f_job_generarRespuesta(0, p_int_id.ToString(), Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste"), "");
+        }
+
+        public static string f_str_guardar(string p_str_tabla, JObject p_job, out int p_int_id)
+        {
+            p_int_id = BaseDatos.f_int_guardarRegistro(p_str_tabla, p_job);
+            return p_int_id > 0 ? "ok|" + p_int_id : "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste");
+        }
+
+        public static string f_str_eliminar(string p_str_tabla, int p_int_id)
+        {
+            return fp_bol_eliminar(p_str_tabla, p_int_id) ? "ok|" + p_int_id : "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste");
+        }
+
+        private static bool fp_bol_eliminar(string p_str_tabla, int p_int_id)
+        {
+            return BaseDatos.f_int_ejecutar("delete from " + p_str_tabla + " where id=@p0", p_int_id) > 0;
         }
     }
 }
@@ -350,17 +363,6 @@ namespace samcore.Sincronizador
     /// </summary>
     public class Integracion : ISistemaIntegracion, IPuntoIntegracion, ICampoIntegracion, IEstadoIntegracion
     {
-        private static string fp_str_guardar(string p_str_tabla, JObject p_job, out int p_int_id)
-        {
-            p_int_id = BaseDatos.f_int_guardarRegistro(p_str_tabla, p_job);
-            return p_int_id > 0 ? "ok|" + p_int_id : "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste");
-        }
-
-        private static string fp_str_eliminar(string p_str_tabla, int p_int_id)
-        {
-            return BaseDatos.f_int_ejecutar("delete from " + p_str_tabla + " where id=@p0", p_int_id) > 0 ? "ok|" + p_int_id : "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "registroNoExiste");
-        }
-
         public DataTable f_dtt_consultarSistemaIntegracion(string p_str_filtro, string p_str_campos, string p_str_orden)
         {
             return BaseDatos.f_dtt_consultarTabla("syn_sistemaIntegrar", p_str_filtro, p_str_campos, p_str_orden);
@@ -369,7 +371,7 @@ namespace samcore.Sincronizador
         public string f_str_guardarSistemaIntegracion(JObject p_job_sistema, out syn_sistemaIntegrar p_obj_sistema)
         {
             p_obj_sistema = new syn_sistemaIntegrar();
-            return fp_str_guardar("syn_sistemaIntegrar", p_job_sistema, out p_obj_sistema.a_int_id);
+            return Maestro.f_str_guardar("syn_sistemaIntegrar", p_job_sistema, out p_obj_sistema.a_int_id);
         }
 
         /// <summary>
@@ -380,7 +382,7 @@ namespace samcore.Sincronizador
             BaseDatos.f_int_ejecutar("delete from syn_campoIntegracion where id_puntoIntegracion in (select id from syn_puntoIntegracion where id_sistemaIntegrar=@p0)", p_int_id);
             BaseDatos.f_int_ejecutar("delete from syn_puntoIntegracion_estadoTipoDocumento where id_puntoIntegracion in (select id from syn_puntoIntegracion where id_sistemaIntegrar=@p0)", p_int_id);
             BaseDatos.f_int_ejecutar("delete from syn_puntoIntegracion where id_sistemaIntegrar=@p0", p_int_id);
-            return fp_str_eliminar("syn_sistemaIntegrar", p_int_id);
+            return Maestro.f_str_eliminar("syn_sistemaIntegrar", p_int_id);
         }
 
         public DataTable f_dtt_consultarPuntosIntegracion(string p_str_filtro, string p_str_campos, string p_str_orden)
@@ -391,7 +393,7 @@ namespace samcore.Sincronizador
         public string f_str_guardarPuntoIntegracion(JObject p_job_punto, out syn_puntoIntegracion p_obj_punto)
         {
             p_obj_punto = new syn_puntoIntegracion();
-            return fp_str_guardar("syn_puntoIntegracion", p_job_punto, out p_obj_punto.a_int_id);
+            return Maestro.f_str_guardar("syn_puntoIntegracion", p_job_punto, out p_obj_punto.a_int_id);
         }
 
         /// <summary>
@@ -401,7 +403,7 @@ namespace samcore.Sincronizador
         {
             BaseDatos.f_int_ejecutar("delete from syn_campoIntegracion where id_puntoIntegracion=@p0", p_int_id);
             BaseDatos.f_int_ejecutar("delete from syn_puntoIntegracion_estadoTipoDocumento where id_puntoIntegracion=@p0", p_int_id);
-            return fp_str_eliminar("syn_puntoIntegracion", p_int_id);
+            return Maestro.f_str_eliminar("syn_puntoIntegracion", p_int_id);
         }
 
         public DataTable f_dtt_consultarCampoIntegracion(string p_str_filtro, string p_str_campos, string p_str_orden)
@@ -412,12 +414,12 @@ namespace samcore.Sincronizador
         public string f_str_guardarCampoIntegracion(JObject p_job_campo, out syn_campoIntegracion p_obj_campo)
         {
             p_obj_campo = new syn_campoIntegracion();
-            return fp_str_guardar("syn_campoIntegracion", p_job_campo, out p_obj_campo.a_int_id);
+            return Maestro.f_str_guardar("syn_campoIntegracion", p_job_campo, out p_obj_campo.a_int_id);
         }
 
         public string f_str_eliminarCampoIntegracion(int p_int_id)
         {
-            return fp_str_eliminar("syn_campoIntegracion", p_int_id);
+            return Maestro.f_str_eliminar("syn_campoIntegracion", p_int_id);
         }
 
         public DataTable f_dtt_consultarEstadoIntegracion(string p_str_filtro, string p_str_campos, string p_str_orden)
@@ -428,12 +430,12 @@ namespace samcore.Sincronizador
         public string f_str_guardarEstadoIntegracion(JObject p_job_estado, out syn_puntoIntegracion_estadoTipoDocumento p_obj_estado)
         {
             p_obj_estado = new syn_puntoIntegracion_estadoTipoDocumento();
-            return fp_str_guardar("syn_puntoIntegracion_estadoTipoDocumento", p_job_estado, out p_obj_estado.a_int_id);
+            return Maestro.f_str_guardar("syn_puntoIntegracion_estadoTipoDocumento", p_job_estado, out p_obj_estado.a_int_id);
         }
 
         public string f_str_eliminarEstadoIntegracion(int p_int_id)
         {
-            return fp_str_eliminar("syn_puntoIntegracion_estadoTipoDocumento", p_int_id);
+            return Maestro.f_str_eliminar("syn_puntoIntegracion_estadoTipoDocumento", p_int_id);
         }
     }
 }
