@@ -159,9 +159,11 @@ namespace samcore
                 {
                     return "error|" + Aplicacion.f_str_textoRecurso("res_mensajes", "documentoNoExiste");
                 }
-                foreach (string l_str_campo in t_arr_campos.Where(c => p_job[c] != null))
+                string[] l_arr_campos = t_arr_campos.Where(c => p_job[c] != null).ToArray();
+                if (l_arr_campos.Length > 0)
                 {
-                    BaseDatos.f_int_ejecutar("update doc_documento set " + l_str_campo + "=@p0 where id=@p1", fp_obj_valor(p_job, l_str_campo), l_int_id);
+                    BaseDatos.f_int_ejecutar("update doc_documento set " + string.Join(", ", l_arr_campos.Select((c, i) => c + "=@p" + i)) + " where id=@p" + l_arr_campos.Length,
+                        l_arr_campos.Select(c => fp_obj_valor(p_job, c)).Concat(new object[] { l_int_id }).ToArray());
                 }
                 p_obj_documento.a_str_prefijo = l_dtt_doc.Rows[0]["prefijo"].ToString();
                 p_obj_documento.a_int_documento_numero = Convert.ToInt32(l_dtt_doc.Rows[0]["documento_numero"]);
