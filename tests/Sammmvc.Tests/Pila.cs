@@ -37,7 +37,7 @@ namespace Sammmvc.Tests
             Directory.CreateDirectory(l_str_run);
             samcore.BaseDatos.f_con_abrir().Dispose();
             t_prc = Process.Start(l_psi);
-            for (int i = 0; i < 120; i++)
+            for (int i = 0; i < 300; i++)
             {
                 try
                 {
