@@ -151,6 +151,14 @@ function s_seleccionarValor(p_str_id, p_str_valor, p_txt) {
     }
 }
 
+// Menus desplegables: un a.dropdown-trigger muestra u oculta la lista de su data-target.
+document.addEventListener('click', function (p_evt) {
+    var l_a = p_evt.target.closest('a.dropdown-trigger');
+    if (!l_a) { return; }
+    var l_ul = document.getElementById(l_a.getAttribute('data-target'));
+    l_ul.style.display = l_ul.style.display === 'block' ? '' : 'block';
+});
+
 // Valor por defecto elegido en el menu de un campo: busqueda (oculto + texto) o caja de texto.
 function s_asignarValorDefecto(p_str_idControl, p_str_id, p_str_texto) {
     var l_elm = document.getElementById(p_str_idControl);
