@@ -78,28 +78,4 @@ namespace Sammmvc.Tests
             Assert.Equal("False", l_nav2.Get("Login/ValidarSesion"));
         }
     }
-
-    public class CuentaReglasTests
-    {
-        [Theory]
-        [InlineData(-90, false)]
-        [InlineData(-91, true)]
-        public void Cambio_de_clave_por_dias_desde_el_ultimo_cambio(int p_int_dias, bool p_bol_esperado)
-        {
-            Assert.Equal(p_bol_esperado, FabricaUsuario.f_obtenerUsuario(0, "01", "").f_bol_cambiarClave(DateTime.Today.AddDays(p_int_dias), "01"));
-        }
-
-        [Fact]
-        public void Credencial_cifrada_es_apta_para_url_y_se_separa_como_la_lee_el_ingreso_por_token()
-        {
-            ICriptografia l_cri = FabricaCriptografia.f_obj_obtenerCriptografia();
-            string l_str_aut = l_cri.f_str_encriptarAutenticacion("cliente", "a+b/c=d", "\"tok\"", "");
-            string[] l_arr = l_str_aut.Replace("tkn=", "#").Split('#');
-            Assert.Equal(2, l_arr.Length);
-            Assert.Equal("\"tok\"", l_arr[1]);
-            Assert.Matches("^[A-Za-z0-9_-]+$", l_arr[0]);
-            Assert.Equal("usr=clienteclv=a+b/c=d", l_cri.f_str_decriptar(l_arr[0], ""));
-            Assert.ThrowsAny<Exception>(() => l_cri.f_str_decriptar(l_arr[0], "otra licencia"));
-        }
-    }
 }

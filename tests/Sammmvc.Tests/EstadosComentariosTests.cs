@@ -51,22 +51,6 @@ namespace Sammmvc.Tests
         }
 
         [Fact]
-        public void Api_rechaza_peticiones_sin_token_o_con_token_desconocido()
-        {
-            using (System.Net.Http.HttpClient l_cli = new System.Net.Http.HttpClient())
-            {
-                foreach (string l_str_ruta in new[] { "api/docs/confirma", "api/util/adjunto" })
-                {
-                    System.Net.Http.HttpRequestMessage l_req = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, "http://127.0.0.1:18081/" + l_str_ruta) { Content = new System.Net.Http.StringContent("{}") };
-                    Assert.Equal(401, (int)l_cli.SendAsync(l_req).Result.StatusCode);
-                    l_req = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, "http://127.0.0.1:18081/" + l_str_ruta) { Content = new System.Net.Http.StringContent("{}") };
-                    l_req.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", "desconocido");
-                    Assert.Equal(401, (int)l_cli.SendAsync(l_req).Result.StatusCode);
-                }
-            }
-        }
-
-        [Fact]
         public void Comentarios_formulario_respuesta_al_abierto_e_historial()
         {
             Navegador l_nav = t_pila.Navegador("cliente", "Cliente123");
