@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using samcore;
 using Xunit;
 
@@ -66,14 +67,19 @@ namespace Sammmvc.Tests
         }
 
         [Fact]
-        public void Orden_de_trabajo_creada_aparece_en_la_grilla_de_ordenes_del_equipo()
+        public void Orden_de_trabajo_del_equipo_ofrece_las_sucursales_de_su_cliente_y_aparece_en_sus_ordenes()
         {
             Navegador l_nav = t_pila.Navegador("admin", "Admin123");
-            Assert.Contains("id=\"id_usuario_asignado_coleccion\"", l_nav.Get("Samm/CrearOT?tercero=1"));
-            string l_str_respuesta = l_nav.PostJson("Samm/CrearOT", "{\"id_subtipoDocumento\":\"3\",\"id_tercero_cliente\":\"1\",\"id_equipo\":\"4\",\"descripcion\":\"Cambio de filtro de aire\"}");
+            Assert.Contains("'/Samm/CrearOT?tercero=' + document.getElementById('hdd_terceroEquipo').value", l_nav.Get("Samm/Index"));
+            string l_str_tercero = Regex.Match(l_nav.Get("Samm/CabeceraEquipo/2"), "id=\"hdd_terceroEquipo\" type=\"hidden\" value=\"(\\d+)\"").Groups[1].Value;
+            string l_str_formulario = l_nav.Get("Samm/CrearOT?tercero=" + l_str_tercero);
+            Assert.Contains("id=\"id_usuario_asignado_coleccion\"", l_str_formulario);
+            Assert.Contains("id=\"id_sucursal_coleccion\" type=\"hidden\" value=\"Sede Norte:1,Sede Sur:2\"", l_str_formulario);
+            string l_str_respuesta = l_nav.PostJson("Samm/CrearOT", "{\"id_subtipoDocumento\":\"3\",\"id_tercero_cliente\":\"1\",\"id_sucursal\":\"2\",\"id_equipo\":\"2\",\"descripcion\":\"Cambio de sello\"}");
             Assert.Matches("^\"ok\\|\\d+\\|OTC-\\d+\"$", l_str_respuesta);
-            string l_str_grilla = l_nav.Get("Samm/ConsultarGrilla?p_str_id=g&p_str_tabla=doc_documento.ot&p_str_filtro=id_equipo%3D4&p_str_campo=&p_str_grupo=");
-            Assert.Contains(">Cambio de filtro de aire<", l_str_grilla);
+            string l_str_grilla = l_nav.Get("Samm/ConsultarGrilla?p_str_id=g&p_str_tabla=doc_documento.ot&p_str_filtro=id_equipo%3D2&p_str_campo=&p_str_grupo=");
+            Assert.Contains(">Cambio de sello<", l_str_grilla);
+            Assert.Contains("data-label=\"Sucursal\">Sede Sur<", l_str_grilla);
             Assert.Contains("tab=doc_documento_ot&id=" + l_str_respuesta.Split('|')[1], l_str_grilla);
         }
 

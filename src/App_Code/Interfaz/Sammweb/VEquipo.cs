@@ -138,7 +138,7 @@ namespace Sammmvc.App_Code.Interfaz.Sammweb
                 string filtro = "id =" + int.Parse(id);
                 // The constant '' imagen column reserves a slot that the base64 image fills in
                 // afterwards.
-                string campo = "id, equipo as nombre, equipo_codigo as codigo,ter_tercero_telefono telefono, ubicacion as direccion, nombreContacto as contacto, equ_estadoEquipo_estadoEquipo estado, equ_estadoEquipo_activo estadoActivo,ter_sucursal_sucursal sucursal,'' imagen";
+                string campo = "id, equipo as nombre, equipo_codigo as codigo,ter_tercero_telefono telefono, ubicacion as direccion, nombreContacto as contacto, equ_estadoEquipo_estadoEquipo estado, equ_estadoEquipo_activo estadoActivo,ter_sucursal_sucursal sucursal,id_tercero,'' imagen";
                 // The image is read before the header query; an empty result leaves the imagen
                 // column as ''.
                 string base64 = t_obj_archivos.f_str_ObtenerArchivo(int.Parse(id), "equ_equipo");
