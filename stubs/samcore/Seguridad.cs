@@ -178,9 +178,9 @@ namespace samcore
 
         /// <summary>
         /// Cliente de correo con la configuracion system.net/mailSettings/smtp, que Mono no aplica
-        /// por si solo a la entrega en carpeta.
+        /// por si solo a la entrega en carpeta. El reemplazo del API lo usa tambien.
         /// </summary>
-        private static SmtpClient fp_smtp_cliente(MailMessage p_msj)
+        public static SmtpClient fp_smtp_cliente(MailMessage p_msj)
         {
             SmtpClient l_cli = new SmtpClient();
             SmtpSection l_cfg = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");

@@ -4,6 +4,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Net;
+using System.Net.Mail;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using samcore;
@@ -126,14 +127,14 @@ namespace sammapi
 
         /// <summary>
         /// Pasa cada documento (prefijo-numero) al estado con codigo_estado si la transicion esta
-        /// permitida y lo registra en el historial.
+        /// permitida, lo registra en el historial y, si trae email, lo avisa por correo.
         /// </summary>
         public static string f_str_confirmar(JObject p_job_cuerpo, int p_int_usuario)
         {
             foreach (JObject l_job_doc in (JArray)p_job_cuerpo["documentos"])
             {
                 string l_str_documento = (string)l_job_doc["documento_samm"];
-                DataTable l_dtt = BaseDatos.f_dtt_consultar("select d.id, e.id as estado from doc_documento d join doc_transicionEstado t on t.id_estadoOrigen = d.id_estadoTipoDocumento"
+                DataTable l_dtt = BaseDatos.f_dtt_consultar("select d.id, e.id as estado, e.estadoTipoDocumento from doc_documento d join doc_transicionEstado t on t.id_estadoOrigen = d.id_estadoTipoDocumento"
                     + " join doc_estadoTipoDocumento e on e.id = t.id_estadoDestino and e.id_subtipoDocumento = d.id_subtipoDocumento"
                     + " where d.prefijo || '-' || d.documento_numero = @p0 and e.codigo = @p1", l_str_documento, (string)l_job_doc["codigo_estado"]);
                 if (l_dtt.Rows.Count == 0)
@@ -143,6 +144,14 @@ namespace sammapi
                 BaseDatos.f_int_ejecutar("update doc_documento set id_estadoTipoDocumento=@p0 where id=@p1", l_dtt.Rows[0]["estado"], l_dtt.Rows[0]["id"]);
                 BaseDatos.f_int_ejecutar("insert into doc_documento_estadoTipoDocumento (id_documento, id_estadoTipoDocumento, notas, id_usuario) values (@p0, @p1, @p2, @p3)",
                     l_dtt.Rows[0]["id"], l_dtt.Rows[0]["estado"], (string)l_job_doc["mensaje"] ?? "", p_int_usuario);
+                if (l_job_doc["email"] != null)
+                {
+                    MailMessage l_msj = new MailMessage();
+                    l_msj.To.Add((string)l_job_doc["email"]);
+                    l_msj.Subject = l_str_documento + ": " + l_dtt.Rows[0]["estadoTipoDocumento"];
+                    l_msj.Body = "El documento " + l_str_documento + " paso al estado " + l_dtt.Rows[0]["estadoTipoDocumento"] + ".\n\nNotas: " + (string)l_job_doc["mensaje"];
+                    FabricaUsuario.fp_smtp_cliente(l_msj).Send(l_msj);
+                }
             }
             return "{\"respuesta\":200,\"mensaje\":\"Estado actualizado\"}";
         }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using samcore;
 using Xunit;
@@ -16,6 +17,11 @@ namespace Sammmvc.Tests
             t_pila = p_pila;
         }
 
+        private static string[] fp_arr_correosDesde(DateTime p_dat_desde)
+        {
+            return new DirectoryInfo("/tmp/samm-correo").GetFiles("*.eml").Where(f => f.LastWriteTimeUtc >= p_dat_desde.AddSeconds(-1)).Select(f => File.ReadAllText(f.FullName)).ToArray();
+        }
+
         [Fact]
         public void Cambio_de_estado_con_notas_motivo_correo_y_archivo()
         {
@@ -30,6 +36,7 @@ namespace Sammmvc.Tests
             Assert.Contains("id=\"correo\"", l_str_formulario);
             Assert.DoesNotContain("id=\"correo\"", l_nav.Get("MisSolicitudes/CargarCambioEstado?p_str_idEstado=4&p_str_idDocumento=1"));
 
+            DateTime l_dat_inicio = DateTime.UtcNow;
             string l_str_respuesta = l_nav.PostMultipart("CambioEstado/GuardarCambioEstado",
                 new[] { "json", "{\"id_documento\":\"3\",\"id_estado\":\"3\",\"notas_3\":\"Filtro cambiado otra vez\",\"bus_motivo_3\":\"3\",\"correo\":\"carlos@cliente.test\"}" },
                 Tuple.Create("acta.txt", Encoding.UTF8.GetBytes("acta de cierre")));
@@ -38,6 +45,10 @@ namespace Sammmvc.Tests
             Assert.Contains("Filtro cambiado otra vez", l_nav.Get("MisSolicitudes/ConsultarEstadosDocumento?p_str_id=3"));
             object l_obj_comentario = BaseDatos.f_obj_escalar("select id from doc_documentoComentario where id_documento=3 and cerrada=1 and comentario='Filtro cambiado otra vez'");
             Assert.NotNull(l_obj_comentario);
+            string l_str_correo = Assert.Single(fp_arr_correosDesde(l_dat_inicio), c => c.Contains("To: carlos@cliente.test"));
+            Assert.Contains("SOL-3", l_str_correo);
+            Assert.Contains("Cerrada", l_str_correo);
+            Assert.Contains("Filtro cambiado otra vez", l_str_correo);
             Assert.Equal("acta de cierre", File.ReadAllText(Path.Combine(t_pila.Sitio, "archivos", "doc_documentoComentario", l_obj_comentario.ToString(), "acta.txt")));
         }
 
@@ -45,9 +56,11 @@ namespace Sammmvc.Tests
         public void Cambio_no_permitido_responde_el_error_del_api_y_el_documento_conserva_su_estado()
         {
             Navegador l_nav = t_pila.Navegador("cliente", "Cliente123");
-            string l_str_respuesta = l_nav.PostMultipart("CambioEstado/GuardarCambioEstado", new[] { "json", "{\"id_documento\":\"1\",\"id_estado\":\"3\",\"notas_1\":\"salto\"}" });
+            DateTime l_dat_inicio = DateTime.UtcNow;
+            string l_str_respuesta = l_nav.PostMultipart("CambioEstado/GuardarCambioEstado", new[] { "json", "{\"id_documento\":\"1\",\"id_estado\":\"3\",\"notas_1\":\"salto\",\"correo\":\"carlos@cliente.test\"}" });
             Assert.Contains("\\\"respuesta\\\":400", l_str_respuesta);
             Assert.Equal(1L, BaseDatos.f_obj_escalar("select id_estadoTipoDocumento from doc_documento where id=1"));
+            Assert.DoesNotContain(fp_arr_correosDesde(l_dat_inicio), c => c.Contains("SOL-1"));
         }
 
         [Fact]
