@@ -264,7 +264,7 @@ namespace Sammmvc.App_Start
             if (filterContext.ActionDescriptor.ControllerDescriptor.ControllerName.Equals("Samm") && !filterContext.ActionDescriptor.ActionName.Equals("Salir")
                  && !ValidarSesion())
             {
-                filterContext.HttpContext.Response.StatusCode = 400;
+                filterContext.Result = new HttpStatusCodeResult(400);
                 base.OnActionExecuting(filterContext);
             }
         }

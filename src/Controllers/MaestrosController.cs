@@ -36,7 +36,7 @@ namespace Sammmvc.Controllers
                     DataTable dttInfo = t_i_maestro.f_dtt_consultarRegistrosMaestros(tabla, "id=" + int_id);
                     foreach(JObject jat__campo in jar_campos)
                     {
-                        jat__campo.Add("Valor", dttInfo.Rows[0][jat__campo["id"].ToString()].ToString());
+                        jat__campo.Add("Valor", dttInfo.Rows.Count > 0 ? dttInfo.Rows[0][jat__campo["id"].ToString()].ToString() : "");
                     }
                 }
             }
@@ -70,7 +70,7 @@ namespace Sammmvc.Controllers
         {
             DataTable dtt_Resultado = t_i_maestro.f_dtt_consultarRegistrosMaestros(p_str_tabla);
             string tx_retorno = Controles.GrillaAvanzada.s_enlazar("grd_maestros", dtt_Resultado, "", "", p_str_grupo).ToHtmlString() +
-                " <input id='hddTablaMaestro' type='hidden' value='" + p_str_tabla + "' />";
+                " <input id='hddTablaMaestro' type='hidden' value='" + HttpUtility.HtmlAttributeEncode(p_str_tabla) + "' />";
             return tx_retorno;
         }
     }

@@ -47,6 +47,7 @@ namespace Sammmvc.Tests
             Assert.StartsWith("\"error|", l_nav2.Post("Login/ActualizarClave", "txt_claveActual=" + l_str_temporal + "&txt_contrasena=Otra456&txt_contrasena2=Otra457").Content.ReadAsStringAsync().Result);
             Assert.StartsWith("\"ok", l_nav2.Post("Login/ActualizarClave", "txt_claveActual=" + l_str_temporal + "&txt_contrasena=Otra456&txt_contrasena2=Otra456").Content.ReadAsStringAsync().Result);
             Assert.Equal("false", l_nav2.Post("Login/ClaveActualizada", "").Content.ReadAsStringAsync().Result);
+            Assert.Contains("Solicitudes por mes", l_nav2.Get("Reporte/CargarIndicadores"));
 
             Assert.Equal("True", t_pila.Navegador("tecnico", "Otra456").Get("Login/ValidarSesion"));
             Assert.Equal("False", t_pila.Navegador("tecnico", l_str_temporal).Get("Login/ValidarSesion"));
@@ -72,10 +73,16 @@ namespace Sammmvc.Tests
             l_nav.Cliente.GetAsync(t_pila.Url("Login/AutenticacionXToken?aut=" + Uri.EscapeDataString(l_str_aut))).Wait();
             Assert.Equal("True", l_nav.Get("Login/ValidarSesion"));
             Assert.Contains("Carlos Cliente", l_nav.Get("MisSolicitudes/Index"));
+            Assert.Contains("Solicitudes por mes", l_nav.Get("Reporte/CargarIndicadores"));
 
             Navegador l_nav2 = t_pila.Navegador();
             l_nav2.Cliente.GetAsync(t_pila.Url("Login/AutenticacionXToken?aut=" + Uri.EscapeDataString("AB" + l_str_aut.Substring(4)))).Wait();
             Assert.Equal("False", l_nav2.Get("Login/ValidarSesion"));
+
+            string l_str_claveMala = FabricaCriptografia.f_obj_obtenerCriptografia().f_str_encriptarAutenticacion("cliente", "Otra999", "x", "");
+            Navegador l_nav3 = t_pila.Navegador();
+            l_nav3.Cliente.GetAsync(t_pila.Url("Login/AutenticacionXToken?aut=" + Uri.EscapeDataString(l_str_claveMala))).Wait();
+            Assert.Equal("False", l_nav3.Get("Login/ValidarSesion"));
         }
     }
 }

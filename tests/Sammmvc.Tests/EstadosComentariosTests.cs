@@ -77,10 +77,10 @@ namespace Sammmvc.Tests
             Assert.Equal(l_lng_antes, BaseDatos.f_obj_escalar("select count(*) from doc_documentoComentario"));
 
             Assert.StartsWith("\"ok|", l_nav.PostJson("Comentarios/GuardarComentario", "{\"id_documento\":\"2\",\"comentario\":\"Tablero revisado\",\"id_comentarioPadre\":\"3\"}"));
-            Assert.StartsWith("\"ok|", l_nav.PostJson("Comentarios/GuardarComentario", "{\"id_documento\":\"2\",\"comentario\":\"Cerrar el caso\",\"finalizado\":\"1\",\"relevante\":\"1\"}"));
+            Assert.StartsWith("\"ok|", l_nav.PostJson("Comentarios/GuardarComentario", "{\"id_documento\":\"2\",\"comentario\":\"Cerrar el caso: presion < 5 bar\",\"finalizado\":\"1\",\"relevante\":\"1\"}"));
             string l_str_historial = l_nav.Get("MisSolicitudes/ConsultarComentariosDocumento?p_str_id=2");
             Assert.Contains(">Tablero revisado<", l_str_historial);
-            Assert.Contains(">Cerrar el caso<", l_str_historial);
+            Assert.Contains(">Cerrar el caso: presion &lt; 5 bar<", l_str_historial);
             Assert.Equal(3L, BaseDatos.f_obj_escalar("select id_comentarioPadre from doc_documentoComentario where comentario='Tablero revisado'"));
             Assert.Contains("<label for=\"txt_gridcomentario_2\">Tablero revisado</label>", l_nav.Get("MisSolicitudes/ObtenerMisSolicitudes"));
         }

@@ -1,4 +1,5 @@
 using System.Net.Http;
+using samcore;
 using Xunit;
 
 namespace Sammmvc.Tests
@@ -44,6 +45,15 @@ namespace Sammmvc.Tests
             string l_str_html = t_pila.Navegador("admin", "Admin123").Get("MisSolicitudes/Index");
             Assert.Contains("Maestros", l_str_html);
             Assert.Contains("href=\"/Maestros/Index\"", l_str_html);
+        }
+
+        [Fact]
+        public void Opcion_con_una_sola_subopcion_la_muestra()
+        {
+            BaseDatos.f_int_ejecutar("insert into seg_perfil values (3, 'Configurador')");
+            BaseDatos.f_int_ejecutar("insert into seg_perfil_funcionalidad values (3, 1), (3, 3), (3, 4)");
+            BaseDatos.f_int_ejecutar("insert into seg_usuario (usuario, nombre, correo, clave, id_perfil, id_tercero, cambiarClave, fechaUltimoCambioClave_fh) values ('configurador', 'Usuario Configurador', 'conf@samm.test', @p0, 3, 0, 0, date('now'))", BaseDatos.f_str_huella("Config123"));
+            Assert.Contains("href=\"/Maestros/Index\"", t_pila.Navegador("configurador", "Config123").Get("MisSolicitudes/Index"));
         }
 
         [Theory]

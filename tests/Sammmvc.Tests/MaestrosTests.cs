@@ -31,6 +31,7 @@ namespace Sammmvc.Tests
             Assert.Contains(">Repuesto por llegar<", l_str_grilla);
             Assert.Contains("s_editarMaestro(1)", l_str_grilla);
             Assert.Contains("s_eliminarMaestro('1','doc_tipopendiente')", l_str_grilla);
+            Assert.Contains("value='gen_tipo&#39;archivo'", l_nav.Get("Maestros/ConsultarRegistroMaestros?p_str_tabla=gen_tipo%27archivo&p_str_grupo="));
         }
 
         [Theory]

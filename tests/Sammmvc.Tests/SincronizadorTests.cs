@@ -28,11 +28,11 @@ namespace Sammmvc.Tests
             Assert.Contains("\\\"url\\\": \\\"http://mesa.local\\\"", l_nav.Post("Sincronizador/ObtenerDetallesistema", "p_str_idSistema=" + l_str_sistema).Content.ReadAsStringAsync().Result);
 
             string l_str_punto = fp_str_id(l_nav.PostJson("Sincronizador/GuardarPunto", "{\"id\":\"0\",\"id_sistemaIntegrar\":\"" + l_str_sistema + "\",\"puntoIntegracion\":\"Tickets\",\"tabla\":\"doc_documento.solicitud\",\"metodo\":\"POST\"}"));
-            string l_str_campo = fp_str_id(l_nav.PostJson("Sincronizador/GuardarCampo", "{\"id\":\"0\",\"id_puntoIntegracion\":\"" + l_str_punto + "\",\"campoIntegracion\":\"Asunto\",\"campoIntegracion_codigo\":\"SUBJ\",\"campoLocal\":\"descripcion\",\"tipoDato\":\"1\",\"longitud\":\"80\",\"esLlave\":\"0\",\"orden\":\"1\"}"));
+            string l_str_campo = fp_str_id(l_nav.PostJson("Sincronizador/GuardarCampo", "{\"id\":\"0\",\"id_puntoIntegracion\":\"" + l_str_punto + "\",\"campoIntegracion\":\"Asunto\",\"campoIntegracion_codigo\":\"SUBJ\",\"campoLocal\":\"descripcion\",\"valorXDefecto\":\"N/A 'pendiente'\",\"tipoDato\":\"1\",\"longitud\":\"80\",\"esLlave\":\"0\",\"orden\":\"1\"}"));
             string l_str_estado = fp_str_id(l_nav.PostJson("Sincronizador/GuardarEstado", "{\"id\":\"0\",\"id_puntoIntegracion\":\"" + l_str_punto + "\",\"puntoIntegracion_estadoTipoDocumento\":\"Al cerrar\",\"id_estadoTipoDocumento\":\"3\"}"));
             string l_str_puntos = l_nav.Get("Sincronizador/PuntoIntegracion?p_str_idSistema=" + l_str_sistema);
             Assert.Contains("<h5>Tickets (doc_documento.solicitud)</h5>", l_str_puntos);
-            Assert.Contains("s_cargarGestionCampo(false," + l_str_punto + ",\"" + l_str_campo + "|Asunto|SUBJ|descripcion||||1|80|0|1|" + l_str_punto + "\")", l_str_puntos);
+            Assert.Contains("s_cargarGestionCampo(false," + l_str_punto + ",\"" + l_str_campo + "|Asunto|SUBJ|descripcion|||N/A &#39;pendiente&#39;|1|80|0|1|" + l_str_punto + "\")", l_str_puntos);
             Assert.Contains("s_eliminarCampo(" + l_str_campo + ")", l_str_puntos);
             Assert.Contains("s_cargarGestionEstado(false," + l_str_punto + ",\"" + l_str_estado + "|Al cerrar|" + l_str_punto + "|3\")", l_str_puntos);
             Assert.Contains("s_eliminarEstado(" + l_str_estado + ")", l_str_puntos);

@@ -16,6 +16,7 @@ namespace Sammmvc.App_Code.Seguridad
         ILicencia t_i_licencia;
         ICriptografia t_i_encripcion;
         IUsuario t_i_Usuario;
+        private static readonly object t_obj_bloqueoLog = new object();
 
         public VAutenticacion()
         {
@@ -98,9 +99,13 @@ namespace Sammmvc.App_Code.Seguridad
             mensajeError += "stackTrace: " + ((string.IsNullOrEmpty(p_obj_error.StackTrace) ? "" : p_obj_error.StackTrace)) + "\n";
             mensajeError += "Link: " + System.Web.HttpContext.Current.Request.Url.AbsoluteUri + "\n";
             mensajeError += "Usuario: " + li_usuario.ToString() + "\n";
-            System.IO.StreamWriter sw = new System.IO.StreamWriter(_nombreArchivo, true);
-            sw.WriteLine(mensajeError);
-            sw.Close();
+            lock (t_obj_bloqueoLog)
+            {
+                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(_nombreArchivo, true))
+                {
+                    sw.WriteLine(mensajeError);
+                }
+            }
         }
 
         public est_VariablesAutenticacion f_str_iniciarSesion(string p_str_usuario, string p_str_clave)
@@ -111,7 +116,7 @@ namespace Sammmvc.App_Code.Seguridad
             string t_str_respuesta=VUtilitarioWeb.f_str_EjecutarPericionHTTP("api/login/authenticate", HttpMethod.Post, t_par_login).Result;
             est_VariablesAutenticacion t_est_usuario;
             t_est_usuario = new est_VariablesAutenticacion();
-            if (!t_str_respuesta.Contains("error") && !string.IsNullOrEmpty(t_str_respuesta))
+            if (!string.IsNullOrEmpty(t_str_respuesta) && !t_str_respuesta.Contains("error"))
             {
                 t_est_usuario = f_obj_obtenerInformacionUsuario(p_str_usuario);
                 t_est_usuario.str_token = t_str_respuesta;
@@ -119,7 +124,7 @@ namespace Sammmvc.App_Code.Seguridad
             else
             {
                 t_est_usuario.bln_autenticado = false;
-                t_est_usuario.str_mensaje = t_str_respuesta.Split(':')[1].Replace("}", "");
+                t_est_usuario.str_mensaje = string.IsNullOrEmpty(t_str_respuesta) ? "" : t_str_respuesta.Substring(t_str_respuesta.IndexOf(':') + 1).Replace("}", "");
             }
 
             return t_est_usuario;
@@ -155,7 +160,7 @@ namespace Sammmvc.App_Code.Seguridad
                 lstr_clave = lstr_cadenaAutenticacion.Replace("clv=", "#").Split('#')[1];
                 lstr_Usuario = lstr_cadenaAutenticacion.Replace("clv=", "#").Split('#')[0].Replace("usr=", "");
 
-                est_VariablesAutenticacion lest_informacionUsuario = f_obj_obtenerInformacionUsuario(lstr_Usuario);
+                est_VariablesAutenticacion lest_informacionUsuario = f_str_iniciarSesion(lstr_Usuario, lstr_clave);
             
                 if (lest_informacionUsuario.bln_autenticado)
                 {
@@ -196,8 +201,9 @@ namespace Sammmvc.App_Code.Seguridad
             DataTable t_dtt_informacionUsuario = t_i_Usuario.f_str_obtener_usuarios("id=" + f_int_obtenerUsuarioAutenticado().ToString(), "");
             if (t_dtt_informacionUsuario.Rows.Count > 0)
             {
-                HttpContext.Current.Session["p_obj_usuario"] = 
-                                f_obj_obtenerInformacionUsuario(t_dtt_informacionUsuario.Rows[0]["usuario"].ToString());
+                est_VariablesAutenticacion t_est_usuario = f_obj_obtenerInformacionUsuario(t_dtt_informacionUsuario.Rows[0]["usuario"].ToString());
+                t_est_usuario.str_token = f_obj_usuario().Value.str_token;
+                HttpContext.Current.Session["p_obj_usuario"] = t_est_usuario;
             }
         }
         public string f_str_cambiarClave(string p_str_claveAntigua, string p_str_claveNueva, string p_str_claveNueva2)

@@ -27,7 +27,7 @@ namespace Sammmvc.App_Code.Sincronizador
             t_dtt_puntoIntegracion.TableName = "puntoIntegracion";
             t_dts_data.Tables.Add(t_dtt_puntoIntegracion.Copy());
              t_dtt_puntoIntegracion = t_i_campo.f_dtt_consultarCampoIntegracion("active=1 and syn_puntoIntegracion_id_sistemaIntegrar=" + p_int_idsistema.ToString(),
-                                              "'" + String.Format(t_str_estructuraEdicion, "s_cargarGestionCampo(false,'+cast(id_puntoIntegracion as varchar(10))+',\"'+cast(id as varchar(10))+'|'+campoIntegracion+'|'+campoIntegracion_codigo+'|'+campoLocal+'|'+tablaAuxiliar+'|'+campoEnlace+'|'+valorXDefecto+'|'+cast(tipoDato as varchar(10))+'|'+cast(longitud as varchar(10))+'|'+ cast(esLlave as varchar(1))+'|'+cast(orden as varchar(10))+'|'+cast(id_puntoIntegracion as varchar(10)) +'\")") + "','"
+                                              "'" + String.Format(t_str_estructuraEdicion, "s_cargarGestionCampo(false,'+cast(id_puntoIntegracion as varchar(10))+',\"'+cast(id as varchar(10))+'|'+" + String.Format(t_str_textoEscapado, "campoIntegracion") + "+'|'+" + String.Format(t_str_textoEscapado, "campoIntegracion_codigo") + "+'|'+" + String.Format(t_str_textoEscapado, "campoLocal") + "+'|'+" + String.Format(t_str_textoEscapado, "tablaAuxiliar") + "+'|'+" + String.Format(t_str_textoEscapado, "campoEnlace") + "+'|'+" + String.Format(t_str_textoEscapado, "valorXDefecto") + "+'|'+cast(tipoDato as varchar(10))+'|'+cast(longitud as varchar(10))+'|'+ cast(esLlave as varchar(1))+'|'+cast(orden as varchar(10))+'|'+cast(id_puntoIntegracion as varchar(10)) +'\")") + "','"
                                               + String.Format(t_str_estructuraEliminacion, "s_eliminarCampo('+cast(id as varchar(10)) +')") + "',"
                                               + "id,"
                                               + "campoIntegracion syn_campointegracion_campointegracion,"
@@ -45,7 +45,7 @@ namespace Sammmvc.App_Code.Sincronizador
             t_dts_data.Tables.Add(t_dtt_puntoIntegracion.Copy());
 
              t_dtt_puntoIntegracion = t_i_estado.f_dtt_consultarEstadoIntegracion("active=1 and syn_puntoIntegracion_id_sistemaIntegrar=" + p_int_idsistema.ToString(),
-                                              "'" + String.Format(t_str_estructuraEdicion, "s_cargarGestionEstado(false,'+cast(id_puntoIntegracion as varchar(10))+',\"'+cast(id as varchar(10))+'|'+puntoIntegracion_estadoTipoDocumento+'|'+cast(id_puntoIntegracion as varchar(10))+'|'+cast(id_estadoTipoDocumento as varchar(10)) +'\")") + "','"
+                                              "'" + String.Format(t_str_estructuraEdicion, "s_cargarGestionEstado(false,'+cast(id_puntoIntegracion as varchar(10))+',\"'+cast(id as varchar(10))+'|'+" + String.Format(t_str_textoEscapado, "puntoIntegracion_estadoTipoDocumento") + "+'|'+cast(id_puntoIntegracion as varchar(10))+'|'+cast(id_estadoTipoDocumento as varchar(10)) +'\")") + "','"
                                               + String.Format(t_str_estructuraEliminacion, "s_eliminarEstado('+cast(id as varchar(10))+')") + "',"
                                               + "id,"
                                               + "puntoIntegracion_estadoTipoDocumento syn_puntointegracion_estadotipodocumento_puntointegracion_estadotipodocumento,"
@@ -103,5 +103,9 @@ namespace Sammmvc.App_Code.Sincronizador
         }
         private static string t_str_estructuraEliminacion = "<a class=''waves-effect waves-light'' onclick=''{0}'' ><i class=''material-icons'' >delete</i></a>";
         private static string t_str_estructuraEdicion = "<a class=''waves-effect waves-light''  onclick=''{0}'' ><i class=''material-icons'' >edit</i></a>";
+        /// <summary>
+        /// Escapa un campo de texto para la cadena javascript del onclick de edicion: \ y " para javascript, &amp; y ' para el atributo.
+        /// </summary>
+        private static string t_str_textoEscapado = "REPLACE(REPLACE(REPLACE(REPLACE({0},'&','&amp;'),'\\','\\\\'),'\"','\\\"'),'''','&#39;')";
     }
 }

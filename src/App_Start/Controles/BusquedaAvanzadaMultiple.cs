@@ -21,7 +21,7 @@ namespace Sammmvc.App_Start.Controles
             StringWriter l_writer = new StringWriter(l_str_sb);
             HtmlTextWriter l_hw = new HtmlTextWriter(l_writer);
 
-            HtmlGenericControl l_hgc_control = f_hgc_GenerarControlBusqueda(p_str_id, p_str_campo, p_str_recurso, f_dtt_cargarResultado(p_str_tabla, p_str_filtro, p_str_campo), p_obj_campo);
+            HtmlGenericControl l_hgc_control = f_hgc_GenerarControlBusqueda(p_str_id, p_str_campo, "id", p_str_recurso, f_dtt_cargarResultado(p_str_tabla, p_str_filtro, p_str_campo), p_obj_campo);
             l_hgc_control.RenderControl(l_hw);
             return MvcHtmlString.Create(l_str_sb.ToString());
         }
@@ -32,7 +32,7 @@ namespace Sammmvc.App_Start.Controles
             StringBuilder l_str_sb = new StringBuilder();
             StringWriter l_writer = new StringWriter(l_str_sb);
             HtmlTextWriter l_hw = new HtmlTextWriter(l_writer);
-            HtmlGenericControl l_hgc_control = f_hgc_GenerarControlBusqueda(p_str_id, p_str_textField, p_str_recurso, p_dtt, p_obj_campo);
+            HtmlGenericControl l_hgc_control = f_hgc_GenerarControlBusqueda(p_str_id, p_str_textField, p_str_valueField, p_str_recurso, p_dtt, p_obj_campo);
             l_hgc_control.RenderControl(l_hw);
             return MvcHtmlString.Create(l_str_sb.ToString());
         }
@@ -42,24 +42,24 @@ namespace Sammmvc.App_Start.Controles
             StringBuilder l_str_sb = new StringBuilder();
             StringWriter l_writer = new StringWriter(l_str_sb);
             HtmlTextWriter l_hw = new HtmlTextWriter(l_writer);
-            HtmlGenericControl l_hgc_control = f_hgc_GenerarControlBusqueda(p_str_id, "valor", p_str_recurso, f_dtt_generarOrigenDatos(p_str_textField, p_str_valueField), p_obj_campo);
+            HtmlGenericControl l_hgc_control = f_hgc_GenerarControlBusqueda(p_str_id, "valor", "id", p_str_recurso, f_dtt_generarOrigenDatos(p_str_textField, p_str_valueField), p_obj_campo);
             l_hgc_control.RenderControl(l_hw);
             return MvcHtmlString.Create(l_str_sb.ToString());
         }
 
-        private static HtmlGenericControl f_hgc_GenerarControlBusqueda(string p_str_id, string p_str_campo, string p_str_recurso, DataTable p_dtt_coleccion, JObject p_obj_campo)
+        private static HtmlGenericControl f_hgc_GenerarControlBusqueda(string p_str_id, string p_str_campo, string p_str_campoValor, string p_str_recurso, DataTable p_dtt_coleccion, JObject p_obj_campo)
         {
 
             HtmlGenericControl l_hgc_contenedor = new HtmlGenericControl("div");
             l_hgc_contenedor.Attributes.Add("class", "input-field");
             HtmlGenericControl l_hgc_label = new HtmlGenericControl("label");
-            l_hgc_label.Attributes.Add("for", "lbl_" + p_str_id);
+            l_hgc_label.Attributes.Add("for", p_str_id);
             l_hgc_label.InnerText = p_str_recurso;
 
             DropDownList l_ddl_select = new DropDownList();
             l_ddl_select.ID = p_str_id;
             l_ddl_select.DataSource = p_dtt_coleccion;
-            l_ddl_select.DataValueField = "id";
+            l_ddl_select.DataValueField = p_str_campoValor;
             l_ddl_select.DataTextField = p_str_campo;
             l_ddl_select.DataBind();
             l_ddl_select.Attributes.Add("multiple", "");

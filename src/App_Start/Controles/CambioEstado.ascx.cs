@@ -19,7 +19,10 @@ namespace Sammmvc.App_Start.Controles {
     public class CambioEstado {
         #region propiedades
 
-        static private Documento.IEstadoTipoDocumento t_i_estado = Documento.FabricaEstadoTipoDocumento.f_obj_obtenerEstadoTipoDocumento(new VAutenticacion().f_int_obtenerUsuarioAutenticado(),"01");
+        static private Documento.IEstadoTipoDocumento t_i_estado
+        {
+            get { return Documento.FabricaEstadoTipoDocumento.f_obj_obtenerEstadoTipoDocumento(new VAutenticacion().f_int_obtenerUsuarioAutenticado(),"01"); }
+        }
 
         #endregion
         public static MvcHtmlString s_enlazar(int p_int_idEstadodocumento, int p_int_idDocumento, string p_str_recurso) {
@@ -225,8 +228,8 @@ namespace Sammmvc.App_Start.Controles {
 
             v_hgc_contenedor.Controls.Add(v_hgc_selctDiv);
             v_hgc_selctDiv2.Controls.Add(v_hgc_selctlabel2);
-            v_hgc_selctDiv2.InnerHtml = BusquedaAvanzada.s_enlazar("bus_correo", p_dtt_correos.DefaultView.ToTable(true, new string[] { "destinatario","correo" }), "destinatario", "correo",
-                                                                 Aplicacion.f_str_textoRecurso("res_metadata", "ter_tercero_email"),null).ToHtmlString();
+            v_hgc_selctDiv2.Controls.Add(new LiteralControl(BusquedaAvanzada.s_enlazar("bus_correo", p_dtt_correos.DefaultView.ToTable(true, new string[] { "destinatario","correo" }), "destinatario", "correo",
+                                                                 Aplicacion.f_str_textoRecurso("res_metadata", "ter_tercero_email"),null).ToHtmlString()));
 
             v_hgc_selctDiv.Controls.Add(v_hgc_selctDiv2);
 

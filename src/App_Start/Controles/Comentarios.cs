@@ -149,6 +149,11 @@ namespace Sammmvc.App_Start.Controles
         public static MvcHtmlString f_mhs_obtenerComentarios(int p_int_documento, string p_str_grupo)
         {
             DataTable dt = t_i_comentario.f_dtt_obtenerComentariosXDocumento(p_int_documento);
+            // The grid shows its comentario column as HTML, so the stored text is encoded here.
+            foreach (DataRow dr in dt.Rows)
+            {
+                dr["comentario"] = HttpUtility.HtmlEncode(dr["comentario"].ToString());
+            }
             HtmlGenericControl div_conetenido = new HtmlGenericControl("div");
             
             div_conetenido.Attributes.Add("class", "row modal-content center");

@@ -243,9 +243,9 @@ namespace Sammmvc.App_Start.Controles
                 HtmlGenericControl li = new HtmlGenericControl("li");
                 HtmlGenericControl a = new HtmlGenericControl("a");
                 a.InnerText = item["opcion"].ToString();
-                // The id and text of each option go into the script call inside single quotes
-                // without escaping, so an option that has a quote breaks the handler.
-                a.Attributes.Add("onclick", "s_asignarValorDefecto('" + p_str_idControl + "','" + item["id"].ToString() + "','" + item["opcion"].ToString() + "') ;return false;");
+                // The id and text of each option go into the script call inside single quotes,
+                // escaped for javascript.
+                a.Attributes.Add("onclick", "s_asignarValorDefecto('" + p_str_idControl + "','" + HttpUtility.JavaScriptStringEncode(item["id"].ToString()) + "','" + HttpUtility.JavaScriptStringEncode(item["opcion"].ToString()) + "') ;return false;");
                 li.Controls.Add(a);
                 Ul.Controls.Add(li);
             }

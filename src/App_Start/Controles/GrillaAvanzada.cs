@@ -377,7 +377,7 @@ namespace Sammmvc.App_Start.Controles
             string t_str_columnas = t_cbd.f_str_todasColumnas(p_str_tabla, true);
             foreach (string t_str_columna in t_str_columnas.Replace(" ", "").Split(','))
             {
-                if (!t_str_columna.Contains("id"))
+                if (!t_str_columna.Equals("id") && !t_str_columna.Contains("id_"))
                 {
                     DataRow t_fila = t_dtt.NewRow();
                     t_fila["texto"] = fp_str_obtenerEtiquetaGrillas(p_str_tabla, t_str_columna);

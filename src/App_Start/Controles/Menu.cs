@@ -85,7 +85,7 @@ namespace Sammmvc.App_Start.Controles
             UrlHelper t_url = new UrlHelper(System.Web.HttpContext.Current.Request.RequestContext);
             string t_str_urlAccion = string.Empty;
             string[] t_str_urlsecciones = p_dtr_opcion["url"].ToString().Split('/');
-            if (p_dtt_menu.Select(" url <>'USUARIO' and id_funcionalidad=" + p_dtr_opcion["id"].ToString()).Length > 1)
+            if (p_dtt_menu.Select(" url <>'USUARIO' and id_funcionalidad=" + p_dtr_opcion["id"].ToString()).Length > 0)
             {
                 lhgc_a.Attributes.Add("class", "collapsible-header");
                 lhgc_ul.ID = p_dtr_opcion["nombreControl"].ToString();
