@@ -217,10 +217,10 @@ namespace Sammmvc.App_Code.Interfaz.Sammweb
                 if (p_job_respuesta["respuesta"].ToString() == "200")
                 {
                     p_str_adjuntos = fp_str_enviarAdjuntos(p_job_parametros["id_documento"].ToString(), p_job_parametros["notas_" + p_job_parametros["id_documento"]].ToString(), p_arr_archivos, p_obj_estado);
-                    // The attachment response replaces the state-change response only when it does
-                    // not contain a 200 answer, so an attachment failure is reported in place of
-                    // the successful state change.
-                    if (!string.IsNullOrEmpty(p_str_adjuntos)  & !p_str_adjuntos.Contains("\"respuesta\":200"))
+                    // The attachment responses replace the state-change response unless each file
+                    // got a 200 answer, so an attachment failure is reported in place of the
+                    // successful state change.
+                    if (!string.IsNullOrEmpty(p_str_adjuntos)  & p_str_adjuntos.Split(new[] { "\"respuesta\":200" }, StringSplitOptions.None).Length - 1 < p_arr_archivos.Count)
                     {
                         p_str_val = p_str_adjuntos;
                     }
