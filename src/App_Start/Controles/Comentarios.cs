@@ -33,7 +33,7 @@ namespace Sammmvc.App_Start.Controles
         /// <returns></returns>
         public static MvcHtmlString s_enlazar(int p_int_idDocumento, string p_str_recurso)
         {
-            return f_mhs_generarBuscambioEstado(p_int_idDocumento, p_str_recurso);
+            return f_mhs_generarCampoComentario(p_int_idDocumento, p_str_recurso);
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace Sammmvc.App_Start.Controles
         /// <param name="p_int_idDocumento">ID del documento</param>
         /// <param name="p_str_recurso">Recurso</param>
         /// <returns>Control que renderiza los controles html.</returns>
-        private static MvcHtmlString f_mhs_generarBuscambioEstado(int p_int_idDocumento, string p_str_recurso)
+        private static MvcHtmlString f_mhs_generarCampoComentario(int p_int_idDocumento, string p_str_recurso)
         {
             StringBuilder str_sb = new StringBuilder();
             StringWriter str_sw = new StringWriter(str_sb);

@@ -105,38 +105,38 @@ namespace Sammmvc.App_Start.Controles
         /// <returns></returns>
         private static HtmlGenericControl fp_htg_AgruparResultados(DataTable p_dtt_coleccion, string p_str_id, string p_str_tabla, string p_str_campoAgrupar, string[] p_arr_eventos, string p_str_class, string p_str_recurso)
         {
-            HtmlGenericControl t_lis = new HtmlGenericControl("ul");
+            HtmlGenericControl t_ul = new HtmlGenericControl("ul");
             f_dtc_crearTabsIconos(ref p_dtt_coleccion);
-            t_lis.ID = p_str_id;
-            t_lis.Attributes.Add("class", "collapsible");
+            t_ul.ID = p_str_id;
+            t_ul.Attributes.Add("class", "collapsible");
 
-            HtmlGenericControl t_ul = new HtmlGenericControl("li");
-            t_ul.Attributes.Add("class", "divGrupoMenu");
+            HtmlGenericControl t_li = new HtmlGenericControl("li");
+            t_li.Attributes.Add("class", "divGrupoMenu");
 
 
             HtmlGenericControl t_htg = new HtmlGenericControl("div");
             t_htg.Attributes.Add("class", "collapsible-header");
             t_htg.InnerText = Aplicacion.f_str_textoRecurso("res_etiquetas_mvc", "agruparPor");
-            t_ul.Controls.Add(t_htg);
+            t_li.Controls.Add(t_htg);
 
             t_htg = new HtmlGenericControl("div");
             t_htg.Attributes.Add("class", "collapsible-body ");
             t_htg.InnerHtml = BusquedaAvanzada.s_enlazar(p_str_id + "_grupo", !string.IsNullOrEmpty(p_str_tabla) ? fp_dtt_ObtenerOpcionesAgrupado(p_str_tabla) : fp_dtt_ObtenerOpcionesAgrupado(p_dtt_coleccion, p_str_recurso), "texto", "campo", Aplicacion.f_str_textoRecurso("res_etiquetas_mvc", "campo"), (JObject)null).ToHtmlString();
-            t_ul.Controls.Add(t_htg);
-            t_lis.Controls.Add(t_ul);
+            t_li.Controls.Add(t_htg);
+            t_ul.Controls.Add(t_li);
 
             if (!string.IsNullOrEmpty(p_str_campoAgrupar))
             {
                 foreach (DataRow t_fila in p_dtt_coleccion.DefaultView.ToTable(true, p_str_campoAgrupar).Rows)
                 {
 
-                    t_ul = new HtmlGenericControl("li");
-                    t_ul.ID = "li_" + t_fila[p_str_campoAgrupar].ToString().Replace(" ", "_");
+                    t_li = new HtmlGenericControl("li");
+                    t_li.ID = "li_" + t_fila[p_str_campoAgrupar].ToString().Replace(" ", "_");
 
                     t_htg = new HtmlGenericControl("div");
                     t_htg.Attributes.Add("class", "collapsible-header");
                     t_htg.InnerText = t_fila[p_str_campoAgrupar].ToString();
-                    t_ul.Controls.Add(t_htg);
+                    t_li.Controls.Add(t_htg);
 
                     t_htg = new HtmlGenericControl("div");
                     t_htg.ID = "div_" + t_fila[p_str_campoAgrupar].ToString();
@@ -162,20 +162,20 @@ namespace Sammmvc.App_Start.Controles
                     }
                     s_ajustarColumnas(ref t_grd);
                     t_htg.Controls.Add(t_grd);
-                    t_ul.Controls.Add(t_htg);
-                    t_lis.Controls.Add(t_ul);
+                    t_li.Controls.Add(t_htg);
+                    t_ul.Controls.Add(t_li);
                 }
             }
             else
             {
-                t_ul = new HtmlGenericControl("li");
-                t_ul.Attributes.Add("class", "active");
-                t_ul.ID = "li_" + p_str_tabla + "_all";
+                t_li = new HtmlGenericControl("li");
+                t_li.Attributes.Add("class", "active");
+                t_li.ID = "li_" + p_str_tabla + "_all";
 
                 t_htg = new HtmlGenericControl("div");
                 t_htg.Attributes.Add("class", "collapsible-header");
                 t_htg.InnerText = Aplicacion.f_str_textoRecurso("res_etiquetas_mvc", "todos");
-                t_ul.Controls.Add(t_htg);
+                t_li.Controls.Add(t_htg);
 
                 t_htg = new HtmlGenericControl("div");
                 t_htg.ID = "div_" + p_str_tabla + "_all";
@@ -192,10 +192,10 @@ namespace Sammmvc.App_Start.Controles
                 t_grd.RowStyle.CssClass = "RowGridView";
                 s_ajustarColumnas(ref t_grd);
                 t_htg.Controls.Add(t_grd);
-                t_ul.Controls.Add(t_htg);
-                t_lis.Controls.Add(t_ul);
+                t_li.Controls.Add(t_htg);
+                t_ul.Controls.Add(t_li);
             }
-            return t_lis;
+            return t_ul;
         }
 
         /// <summary>

@@ -82,17 +82,17 @@ namespace Sammmvc.App_Start.Controles
                                         HttpMethod.Post, (JObject)null, new AuthenticationHeaderValue("Bearer", new VAutenticacion().f_str_obtenerTokenUsuario())).Result;
 
             s_guardarListadoIndicadores(t_str_listadoIndicadores);
-            DataTable t_dtt_ejemplo = new DataTable();
-            t_dtt_ejemplo.Columns.Add("reporte", typeof(string));
-            t_dtt_ejemplo.Columns.Add("id", typeof(string));
+            DataTable t_dtt_indicadores = new DataTable();
+            t_dtt_indicadores.Columns.Add("reporte", typeof(string));
+            t_dtt_indicadores.Columns.Add("id", typeof(string));
             foreach (JObject t_obj_indicador in JArray.Parse(t_str_listadoIndicadores))
             {
-                DataRow t_drw_ejemplo = t_dtt_ejemplo.NewRow();
-                t_drw_ejemplo["reporte"] = ((JToken)t_obj_indicador["reporte"]).ToString();
-                t_drw_ejemplo["id"] = ((JToken)t_obj_indicador["id"]).ToString();
-                t_dtt_ejemplo.Rows.Add(t_drw_ejemplo);
+                DataRow t_drw_indicador = t_dtt_indicadores.NewRow();
+                t_drw_indicador["reporte"] = ((JToken)t_obj_indicador["reporte"]).ToString();
+                t_drw_indicador["id"] = ((JToken)t_obj_indicador["id"]).ToString();
+                t_dtt_indicadores.Rows.Add(t_drw_indicador);
             }
-            string t_str_control = BusquedaAvanzada.s_enlazar("bus_indicador", t_dtt_ejemplo, "reporte", "id", VUtilitario.f_str_obtenerRecurso("res_etiquetas_mvc", "indicador"), (JObject)null).ToHtmlString();
+            string t_str_control = BusquedaAvanzada.s_enlazar("bus_indicador", t_dtt_indicadores, "reporte", "id", VUtilitario.f_str_obtenerRecurso("res_etiquetas_mvc", "indicador"), (JObject)null).ToHtmlString();
             t_hcg_contBusqueda.InnerHtml = t_str_control;
             t_hcg_indicador.Controls.Add(t_hcg_contBusqueda);
             t_hcg_indicador.Controls.Add(t_hcg_busqueda);

@@ -10,11 +10,8 @@ namespace Sammmvc.App_Code.Interfaz.Sammweb
     /// </summary>
     public interface VIServicio
     {
-        /// <summary>
-        /// Despite the parameter name, the implementation parses the argument as JSON.
-        /// </summary>
-        string f_str_crearSOL(string strXml);
-        string f_str_crearOT(string strXml);
+        string f_str_crearSOL(string strJson);
+        string f_str_crearOT(string strJson);
         string f_str_obtenerDatosSolicitante(string p_str_subtipo);
         string f_str_obtenerFechaLimite(string p_str_idPrioridad, string p_str_fecha);
         string f_str_obtenerSubtipoConfigurados(string p_str_tabla);
