@@ -248,7 +248,7 @@ namespace Sammmvc.App_Start
             return p_var_misc.f_jar_listarCamposXTabla(p_str_tabla);
         }
 
-        #region serivicioRest
+        #region servicioRest
         protected JArray f_jar_obtenerAtributosxDocumento(string p_str_tabla)
         {
             VAutenticacion l_var_Autenticacion = new VAutenticacion();

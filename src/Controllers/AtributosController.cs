@@ -24,7 +24,7 @@ namespace Sammmvc.Controllers
                 JObject objeto = new JObject();
                 // The business call fills strMsg by reference, and that text is what the view gets
                 // as ViewBag.documento.
-                objeto.Add("atributo", FabricaSammweb.f_obj_obtenerNegocioAtributto().f_jar_obtenerAtributosxIdDocumento(Convert.ToInt32(ViewBag.id_documento), ref strMsg));
+                objeto.Add("atributo", FabricaSammweb.f_obj_obtenerNegocioAtributo().f_jar_obtenerAtributosxIdDocumento(Convert.ToInt32(ViewBag.id_documento), ref strMsg));
                 array.Add(objeto);
                 ViewBag.documento = strMsg;
             }
@@ -46,7 +46,7 @@ namespace Sammmvc.Controllers
                 ViewBag.id_documento = HttpContext.Request.QueryString["id_documento"];
 
                 JObject objeto = new JObject();
-                objeto.Add("atributo", FabricaSammweb.f_obj_obtenerNegocioAtributto().f_jar_obtenerConfiguracionInfoAdicional(Convert.ToInt32(ViewBag.id_documento), ref strMsg));
+                objeto.Add("atributo", FabricaSammweb.f_obj_obtenerNegocioAtributo().f_jar_obtenerConfiguracionInfoAdicional(Convert.ToInt32(ViewBag.id_documento), ref strMsg));
                 array.Add(objeto);
                 ViewBag.documento = strMsg;
             }
@@ -60,7 +60,7 @@ namespace Sammmvc.Controllers
         {
             // The whole payload is read from the first request parameter, so clients must send it
             // as the first field.
-            VIAtributos obj = FabricaSammweb.f_obj_obtenerNegocioAtributto();
+            VIAtributos obj = FabricaSammweb.f_obj_obtenerNegocioAtributo();
 
             var jsonReturn = obj.f_str_RegistrarAtributosXDocumento(Request.Params[0].ToString());
             return Json(jsonReturn);

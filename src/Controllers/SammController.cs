@@ -12,7 +12,7 @@ namespace Sammmvc.Controllers
 {
     public class SammController : BaseWeb
     {
-        private VIAtributos t_i_atributo = FabricaSammweb.f_obj_obtenerNegocioAtributto();
+        private VIAtributos t_i_atributo = FabricaSammweb.f_obj_obtenerNegocioAtributo();
         public ActionResult CabeceraEquipo(string id)
         {
             DataTable dtt_equipo = new DataTable();

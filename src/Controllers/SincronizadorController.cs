@@ -18,9 +18,9 @@ namespace Sammmvc.Controllers
 
         public ActionResult PuntoIntegracion(string p_str_idSistema)
         {
-            DataSet dts_puntosInteraccion = FabricaSammweb.f_obj_obtenerNegocioSincronizador().
+            DataSet dts_puntosIntegracion = FabricaSammweb.f_obj_obtenerNegocioSincronizador().
                 f_dts_obtenerPuntosIntegracion(int.Parse(p_str_idSistema));
-            return PartialView(dts_puntosInteraccion);
+            return PartialView(dts_puntosIntegracion);
         }
 
         public ActionResult GestionPunto(string p_str_idSistema)
@@ -150,7 +150,7 @@ namespace Sammmvc.Controllers
             int int_idSistema;
             int.TryParse(p_str_idSistema, out int_idSistema);
             DataTable dtt_sistema = FabricaSammweb.f_obj_obtenerNegocioSincronizador().
-                f_dtt_obtenerSisetmas("id=" + int_idSistema, "" ,"");
+                f_dtt_obtenerSistemas("id=" + int_idSistema, "" ,"");
             JObject jat_sistema = new JObject();
             foreach(DataColumn dtc_columna in dtt_sistema.Columns)
             {

@@ -113,7 +113,7 @@ namespace Sammmvc.App_Code.Seguridad
             JObject t_par_login = new JObject();
             t_par_login.Add("Username", p_str_usuario);
             t_par_login.Add("Password", p_str_clave);
-            string t_str_respuesta=VUtilitarioWeb.f_str_EjecutarPericionHTTP("api/login/authenticate", HttpMethod.Post, t_par_login).Result;
+            string t_str_respuesta=VUtilitarioWeb.f_str_EjecutarPeticionHTTP("api/login/authenticate", HttpMethod.Post, t_par_login).Result;
             est_VariablesAutenticacion t_est_usuario;
             t_est_usuario = new est_VariablesAutenticacion();
             if (!string.IsNullOrEmpty(t_str_respuesta) && !t_str_respuesta.Contains("error"))

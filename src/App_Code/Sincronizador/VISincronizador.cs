@@ -20,7 +20,7 @@ namespace Sammmvc.App_Code.Sincronizador
         /// <summary>
         /// Returns the systems matching the filter, with the given fields and order.
         /// </summary>
-        DataTable f_dtt_obtenerSisetmas(string p_str_filtro, string p_str_campo, string p_str_orden);
+        DataTable f_dtt_obtenerSistemas(string p_str_filtro, string p_str_campo, string p_str_orden);
 
     }
 }

@@ -57,7 +57,7 @@ namespace Sammmvc.App_Code.Sincronizador
             t_dts_data.Tables.Add(t_dtt_puntoIntegracion.Copy());
             return t_dts_data;
         }
-        public DataTable f_dtt_obtenerSisetmas(string p_str_filtro, string p_str_campo, string p_str_orden)
+        public DataTable f_dtt_obtenerSistemas(string p_str_filtro, string p_str_campo, string p_str_orden)
         {
             return t_i_sistema.f_dtt_consultarSistemaIntegracion(p_str_filtro, p_str_campo, p_str_orden);
         }
@@ -82,8 +82,8 @@ namespace Sammmvc.App_Code.Sincronizador
         public string f_str_crearSistemaIntegracion(string p_str_json)
         {
             JObject t_obj_json = JObject.Parse(p_str_json);
-            capadatos.samm_datos.syn_sistemaIntegrar t_obj_sistemaIntegar;
-            return t_i_sistema.f_str_guardarSistemaIntegracion(t_obj_json, out t_obj_sistemaIntegar);
+            capadatos.samm_datos.syn_sistemaIntegrar t_obj_sistemaIntegrar;
+            return t_i_sistema.f_str_guardarSistemaIntegracion(t_obj_json, out t_obj_sistemaIntegrar);
         }
         public string f_str_eliminarCampoIntegracion(int p_int_idCampo)
         {

@@ -12,11 +12,11 @@ namespace Sammmvc.App_Code.Utilitario
         private static HttpClient t_htc_cliente;
         
 
-        public static Task<string> f_str_EjecutarPericionHTTP(string p_str_url, HttpMethod p_hm_tipoPeticion, Newtonsoft.Json.Linq.JObject p_obj_parametros)
+        public static Task<string> f_str_EjecutarPeticionHTTP(string p_str_url, HttpMethod p_hm_tipoPeticion, Newtonsoft.Json.Linq.JObject p_obj_parametros)
         {
-            return f_str_EjecutarPericionHTTP(p_str_url, p_hm_tipoPeticion, p_obj_parametros, null);
+            return f_str_EjecutarPeticionHTTP(p_str_url, p_hm_tipoPeticion, p_obj_parametros, null);
         }
-        public static Task<string> f_str_EjecutarPericionHTTP(string p_str_url, HttpMethod p_hm_tipoPeticion, Newtonsoft.Json.Linq.JObject p_obj_parametros, AuthenticationHeaderValue t_auh_token)
+        public static Task<string> f_str_EjecutarPeticionHTTP(string p_str_url, HttpMethod p_hm_tipoPeticion, Newtonsoft.Json.Linq.JObject p_obj_parametros, AuthenticationHeaderValue t_auh_token)
         {
             t_htc_cliente = new HttpClient();
             HttpRequestMessage t_hrm_request = new HttpRequestMessage();
@@ -43,7 +43,7 @@ namespace Sammmvc.App_Code.Utilitario
         /// <returns> Respuesta del servicio de version del API</returns>
         public static string f_str_obtenerVersionApi()
         {
-            string t_str_respuesta = f_str_EjecutarPericionHTTP("api/login/version", HttpMethod.Get, null).Result;
+            string t_str_respuesta = f_str_EjecutarPeticionHTTP("api/login/version", HttpMethod.Get, null).Result;
             return t_str_respuesta;
         }
     }

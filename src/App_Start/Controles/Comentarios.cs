@@ -114,7 +114,7 @@ namespace Sammmvc.App_Start.Controles
             h5_titulo.InnerText = string.Format(Aplicacion.f_str_textoRecurso("res_etiquetas_mvc", "tituloComentarios"), doc_documento.a_str_prefijo + "-" + doc_documento.a_int_documento_numero);
             div_contenedor.Controls.Add(h5_titulo);
 
-            HtmlGenericControl div_conetenido = new HtmlGenericControl("div");
+            HtmlGenericControl div_contenido = new HtmlGenericControl("div");
             HtmlGenericControl btn_guardarComentario;
 
             foreach (JObject obj_campo in arr_campos)
@@ -127,9 +127,9 @@ namespace Sammmvc.App_Start.Controles
                 }
                 // Each field is appended as raw HTML to InnerHtml, so the order of the array is
                 // the order on screen.
-                div_conetenido.InnerHtml += ControlSamm.s_enlazar(obj_campo).ToString();
+                div_contenido.InnerHtml += ControlSamm.s_enlazar(obj_campo).ToString();
             }
-            div_contenedor.Controls.Add(div_conetenido);
+            div_contenedor.Controls.Add(div_contenido);
 
             btn_guardarComentario = new HtmlGenericControl("button");
             btn_guardarComentario.Attributes.Add("class", "btn blue");
@@ -154,17 +154,17 @@ namespace Sammmvc.App_Start.Controles
             {
                 dr["comentario"] = HttpUtility.HtmlEncode(dr["comentario"].ToString());
             }
-            HtmlGenericControl div_conetenido = new HtmlGenericControl("div");
+            HtmlGenericControl div_contenido = new HtmlGenericControl("div");
             
-            div_conetenido.Attributes.Add("class", "row modal-content center");
+            div_contenido.Attributes.Add("class", "row modal-content center");
             // The title, the grid and the hidden document id are joined as raw HTML strings; the
             // resource text and the grid output go in without encoding.
-            div_conetenido.InnerHtml = "<h5 class='tituloPop'>" + Aplicacion.f_str_textoRecurso("res_etiquetas_doc", "historialComentario") + "</h5>" + GrillaAvanzada.s_enlazar("grd_comentario", dt, "", "", p_str_grupo).ToHtmlString() + "<input id='hddDocumento' type='hidden' value='" + p_int_documento + "' />";
+            div_contenido.InnerHtml = "<h5 class='tituloPop'>" + Aplicacion.f_str_textoRecurso("res_etiquetas_doc", "historialComentario") + "</h5>" + GrillaAvanzada.s_enlazar("grd_comentario", dt, "", "", p_str_grupo).ToHtmlString() + "<input id='hddDocumento' type='hidden' value='" + p_int_documento + "' />";
 
             StringBuilder str_sb = new StringBuilder();
             StringWriter str_sw = new StringWriter(str_sb);
             HtmlTextWriter obj_htw = new HtmlTextWriter(str_sw);
-            div_conetenido.RenderControl(obj_htw);
+            div_contenido.RenderControl(obj_htw);
             return MvcHtmlString.Create(str_sb.ToString());
         }
 

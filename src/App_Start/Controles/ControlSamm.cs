@@ -53,7 +53,7 @@ namespace Sammmvc.App_Start.Controles
                     // below is the original text, spaces included.
                     filtro = p_obj_campo["filtro"].ToString().Replace(" ", "");
                     string id = p_obj_campo["id"].ToString();
-                    string tabla = p_obj_campo["tabla"] != null ? p_obj_campo["tabla"].ToString() : f_str_obteneNombreTabla(p_obj_campo["id"].ToString());
+                    string tabla = p_obj_campo["tabla"] != null ? p_obj_campo["tabla"].ToString() : f_str_obtenerNombreTabla(p_obj_campo["id"].ToString());
                     // A filter that ends in "=", such as "estado =", is passed as empty; any other
                     // filter, including an empty one, is passed as written.
                     string valFiltro = string.IsNullOrEmpty(filtro) || filtro[filtro.Length - 1].ToString() != "=" ? p_obj_campo["filtro"].ToString() : "";
@@ -164,7 +164,7 @@ namespace Sammmvc.App_Start.Controles
         /// </summary>
         /// <param name="p_str_nombre">Nombre del campo</param>
         /// <returns>Nombre de la tabla</returns>
-        private static string f_str_obteneNombreTabla(string p_str_nombre)
+        private static string f_str_obtenerNombreTabla(string p_str_nombre)
         {
             // Only the text between the first and second underscore is used. For "id_cliente_x"
             // the table lookup receives "cliente".

@@ -19,7 +19,7 @@ namespace Sammmvc.App_Start.Controles
 {
     public static class GrillaAvanzada
     {
-        private static string t_str_fromNuevo = "forms/general/formNuevo.aspx?nc=-&t=arc&tab={0}&id={1}";
+        private static string t_str_formNuevo = "forms/general/formNuevo.aspx?nc=-&t=arc&tab={0}&id={1}";
         private static string t_str_estructuraModal = @"<a class=waves-effect waves-light onclick=s_abrirVentanaEmergente(""{0}"")  ><i class=material-icons>folder</i></a>";
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace Sammmvc.App_Start.Controles
         /// <returns></returns>
         private static DataTable f_dtt_cargarResultado(string p_str_tabla, string p_str_filtro, string p_str_columna)
         {
-            string t_str_url = System.Configuration.ConfigurationManager.AppSettings["sitioAutenticacion"] + string.Format(t_str_fromNuevo, p_str_tabla.Replace(".", "_"), "'+cast(id as varchar(10))+'");
+            string t_str_url = System.Configuration.ConfigurationManager.AppSettings["sitioAutenticacion"] + string.Format(t_str_formNuevo, p_str_tabla.Replace(".", "_"), "'+cast(id as varchar(10))+'");
             string t_str_enlace = string.Format(t_str_estructuraModal, t_str_url);
             ConsultaBD t_cbd = new ConsultaBD();
             DataTable t_dtt = new DataTable();

@@ -78,7 +78,7 @@ namespace Sammmvc.App_Start.Controles
             t_hcg_resultado.Attributes.Add("class", "row ");
 
 
-            string t_str_listadoIndicadores = VUtilitarioWeb.f_str_EjecutarPericionHTTP("api/rep/obtenerIndicadores",
+            string t_str_listadoIndicadores = VUtilitarioWeb.f_str_EjecutarPeticionHTTP("api/rep/obtenerIndicadores",
                                         HttpMethod.Post, (JObject)null, new AuthenticationHeaderValue("Bearer", new VAutenticacion().f_str_obtenerTokenUsuario())).Result;
 
             s_guardarListadoIndicadores(t_str_listadoIndicadores);
@@ -163,7 +163,7 @@ namespace Sammmvc.App_Start.Controles
             }
             t_obj_objeto.Add("filtros", t_arr_lista);
 
-            string t_str_resultado = VUtilitarioWeb.f_str_EjecutarPericionHTTP("api/rep/ejecutarIndicadores",
+            string t_str_resultado = VUtilitarioWeb.f_str_EjecutarPeticionHTTP("api/rep/ejecutarIndicadores",
                                         HttpMethod.Post, t_obj_objeto, new AuthenticationHeaderValue("Bearer", new VAutenticacion().f_str_obtenerTokenUsuario())).Result;
             JObject t_obj_result = JObject.Parse(t_str_resultado);
             if (t_obj_result["NewDataSet"][p_str_procedimiento] != null)

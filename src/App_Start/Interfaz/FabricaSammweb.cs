@@ -28,7 +28,7 @@ namespace Sammmvc.App_Start.Interfaz
             return new VSincronizador();
         }
 
-        public static VIAtributos f_obj_obtenerNegocioAtributto()
+        public static VIAtributos f_obj_obtenerNegocioAtributo()
         {
             return new VAtributos();
         }

@@ -77,10 +77,10 @@ namespace Sammmvc.App_Code.Interfaz.Sammweb
             {
 
                 JObject t_job_analisisFalla = JObject.Parse(p_str_json);
-                capadatos.samm_datos.equ_analisisFalla t_emtidad_analisisFalla;
+                capadatos.samm_datos.equ_analisisFalla t_entidad_analisisFalla;
                 // Any error, including JSON that does not parse, is logged and turned into an
                 // "error|" string for the caller.
-                t_str_return = m_i_analisisFalla.f_str_crearAnalisisFalla(t_job_analisisFalla,out t_emtidad_analisisFalla);
+                t_str_return = m_i_analisisFalla.f_str_crearAnalisisFalla(t_job_analisisFalla,out t_entidad_analisisFalla);
 
             }
             catch (Exception ex)
@@ -104,8 +104,8 @@ namespace Sammmvc.App_Code.Interfaz.Sammweb
             {
 
                 JObject t_job_analisisFalla = JObject.Parse(p_str_json);
-                capadatos.samm_datos.equ_analisisFalla t_emtidad_analisisFalla;
-                t_str_return = m_i_analisisFalla.f_str_actualizarAnalisisFalla(t_job_analisisFalla, out t_emtidad_analisisFalla);
+                capadatos.samm_datos.equ_analisisFalla t_entidad_analisisFalla;
+                t_str_return = m_i_analisisFalla.f_str_actualizarAnalisisFalla(t_job_analisisFalla, out t_entidad_analisisFalla);
 
             }
             catch (Exception ex)

@@ -209,7 +209,7 @@ namespace Sammmvc.App_Code.Interfaz.Sammweb
                 p_jar_documentos.Add(p_job_documento);
                 p_job_api.Add("documentos", p_jar_documentos);
                 // Blocks on .Result while waiting for the HTTP call.
-                p_str_val = VUtilitarioWeb.f_str_EjecutarPericionHTTP("api/docs/confirma", HttpMethod.Post, p_job_api, new AuthenticationHeaderValue("Bearer", f_str_obtenerTokenUsuario())).Result;
+                p_str_val = VUtilitarioWeb.f_str_EjecutarPeticionHTTP("api/docs/confirma", HttpMethod.Post, p_job_api, new AuthenticationHeaderValue("Bearer", f_str_obtenerTokenUsuario())).Result;
 
                 JObject p_job_respuesta = JObject.Parse(p_str_val);
                 // Comments and attachments are saved only after the API accepts the state change
@@ -280,7 +280,7 @@ namespace Sammmvc.App_Code.Interfaz.Sammweb
                 p_job_api.Add("doc_documentoComentario", p_jar_documentos);
                 // Responses are concatenated without a separator, so the result is not a single
                 // JSON document when there are several files.
-                p_str_adjuntos += VUtilitarioWeb.f_str_EjecutarPericionHTTP("api/util/adjunto", HttpMethod.Post, p_job_api, new AuthenticationHeaderValue("Bearer", f_str_obtenerTokenUsuario())).Result;
+                p_str_adjuntos += VUtilitarioWeb.f_str_EjecutarPeticionHTTP("api/util/adjunto", HttpMethod.Post, p_job_api, new AuthenticationHeaderValue("Bearer", f_str_obtenerTokenUsuario())).Result;
             }
 
             return p_str_adjuntos;
