@@ -74,7 +74,7 @@ namespace Sammmvc.App_Code
                         t_str_imagen = f_str_textoRecursoImagen("res_imagenes", "logoEmpresa");}
                 }
                 else
-                    t_str_imagen= t_str_imagen = f_str_textoRecursoImagen("res_imagenes", "logoEmpresa");
+                    t_str_imagen = f_str_textoRecursoImagen("res_imagenes", "logoEmpresa");
             }
             else
                 t_str_imagen = f_str_textoRecursoImagen("res_imagenes", "logoEmpresa");

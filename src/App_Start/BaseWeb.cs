@@ -136,7 +136,7 @@ namespace Sammmvc.App_Start
         {
             string l_str_ruta = Assembly.GetExecutingAssembly().Location;
             string l_str_version = FileVersionInfo.GetVersionInfo(l_str_ruta).FileMajorPart.ToString() + "." + FileVersionInfo.GetVersionInfo(l_str_ruta).FileMinorPart.ToString() + "." + FileVersionInfo.GetVersionInfo(l_str_ruta).FileBuildPart.ToString() + "." + FileVersionInfo.GetVersionInfo(l_str_ruta).FilePrivatePart.ToString();
-            return l_str_version.ToString();
+            return l_str_version;
         }
 
         public static string f_str_ObtenerNombreUsuario()
@@ -189,7 +189,7 @@ namespace Sammmvc.App_Start
             Dictionary<string, string> l_dic_versiones = new Dictionary<string, string>();
             l_dic_versiones.Add("capadatos", capadatos.samm_datos.Aplication.f_str_version());
             l_dic_versiones.Add("samcore", samcore.Aplicacion.f_str_obtenerVersionSamcore());
-            l_dic_versiones.Add("api", VUtilitarioWeb.f_str_obtenerVersionApi().Replace('"'.ToString(), "")
+            l_dic_versiones.Add("api", VUtilitarioWeb.f_str_obtenerVersionApi().Replace("\"", "")
                                                  .Replace("{", "<dl>").Replace("}", "</dd></dl>").Replace(",", "</dd>")
                                                  .Replace("capadatos:", "<dt><b>capadatos</b></dt><dd>")
                                                  .Replace("samm_logica:", "<dt><b>samm_logica</b></dt><dd>")

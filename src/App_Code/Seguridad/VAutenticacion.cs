@@ -44,7 +44,7 @@ namespace Sammmvc.App_Code.Seguridad
         {
             if (f_obj_usuario()!=null)
             {
-                return f_obj_usuario().Value.str_token.Replace(char.ConvertFromUtf32(34), "");
+                return f_obj_usuario().Value.str_token.Replace("\"", "");
             }
             return string.Empty;
         }
@@ -93,9 +93,8 @@ namespace Sammmvc.App_Code.Seguridad
 
             string _nombreArchivo = _serverPath + "logmvc_" + DateTime.Now.ToString("ddMMyyyy") + ".txt";
 
-            string mensajeError = "s";
-            mensajeError = "Hora: " + DateTime.Now.TimeOfDay.ToString() + "\n";
-            mensajeError += "Error: " + p_obj_error.Message.ToString() + "\n";
+            string mensajeError = "Hora: " + DateTime.Now.TimeOfDay.ToString() + "\n";
+            mensajeError += "Error: " + p_obj_error.Message + "\n";
             mensajeError += "stackTrace: " + ((string.IsNullOrEmpty(p_obj_error.StackTrace) ? "" : p_obj_error.StackTrace)) + "\n";
             mensajeError += "Link: " + System.Web.HttpContext.Current.Request.Url.AbsoluteUri + "\n";
             mensajeError += "Usuario: " + li_usuario.ToString() + "\n";

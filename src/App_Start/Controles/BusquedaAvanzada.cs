@@ -247,8 +247,7 @@ namespace Sammmvc.App_Start.Controles {
         }
 
         public static string f_str_obtenerRegistrosMinimos() {
-            string v_str_cantidadRegistros = "0";
-            v_str_cantidadRegistros = Aplicacion.f_str_parametroGeneral("registrosDrop", "otros","01");
+            string v_str_cantidadRegistros = Aplicacion.f_str_parametroGeneral("registrosDrop", "otros","01");
             return v_str_cantidadRegistros;
         }
     }

@@ -34,7 +34,7 @@ namespace Sammmvc.App_Start.Controles
             // without a dot throws when index 1 is read.
             if (str_item.StartsWith("res_"))
             {
-                str_item = Aplicacion.f_str_textoRecurso(str_item.Split('.')[0], str_item.ToString().Split('.')[1]);
+                str_item = Aplicacion.f_str_textoRecurso(str_item.Split('.')[0], str_item.Split('.')[1]);
             }
             // A type with no matching case returns the empty HTML created above.
             switch (p_obj_campo["tipo"].ToString())

@@ -50,7 +50,7 @@ namespace Sammmvc.App_Start.Controles
         public static MvcHtmlString s_enlazar(string p_str_id, string p_str_tabla, string p_str_filtro, string p_str_campo, string p_str_class, string[] p_arr_eventos, string p_str_campoAgrupar)
         {
             StringBuilder t_stb = new StringBuilder();
-            StringWriter t_stw = new System.IO.StringWriter(t_stb);
+            StringWriter t_stw = new StringWriter(t_stb);
             HtmlTextWriter t_htw = new HtmlTextWriter(t_stw);
             DataTable t_dtt = f_dtt_cargarResultado(p_str_tabla, p_str_filtro, p_str_campo);
             HtmlGenericControl t_hmg = fp_htg_AgruparResultados(t_dtt, p_str_id, p_str_tabla, p_str_campoAgrupar, p_arr_eventos, p_str_class, string.Empty);
@@ -83,9 +83,8 @@ namespace Sammmvc.App_Start.Controles
         /// <returns></returns>
         public static MvcHtmlString s_enlazar(string p_str_id, DataTable p_dtt_datos, string p_str_recursoCampo, string p_str_class, string[] p_arr_eventos, string p_str_campoAgrupar)
         {
-            Aplicacion t_apl = new Aplicacion();
             StringBuilder t_stb = new StringBuilder();
-            StringWriter t_stw = new System.IO.StringWriter(t_stb);
+            StringWriter t_stw = new StringWriter(t_stb);
             HtmlTextWriter t_htw = new HtmlTextWriter(t_stw);
             HtmlGenericControl t_hmg = fp_htg_AgruparResultados(p_dtt_datos, p_str_id, string.Empty, p_str_campoAgrupar, p_arr_eventos, p_str_class, p_str_recursoCampo);
             t_hmg.RenderControl(t_htw);
@@ -121,7 +120,7 @@ namespace Sammmvc.App_Start.Controles
 
             t_htg = new HtmlGenericControl("div");
             t_htg.Attributes.Add("class", "collapsible-body ");
-            t_htg.InnerHtml = BusquedaAvanzada.s_enlazar(p_str_id + "_grupo", !string.IsNullOrEmpty(p_str_tabla) ? fp_dtt_ObtenerOpcionesAgrupado(p_str_tabla) : fp_dtt_ObtenerOpcionesAgrupado(p_dtt_coleccion, p_str_recurso), "texto", "campo", Aplicacion.f_str_textoRecurso("res_etiquetas_mvc", "campo"), (JObject)null).ToHtmlString();
+            t_htg.InnerHtml = BusquedaAvanzada.s_enlazar(p_str_id + "_grupo", !string.IsNullOrEmpty(p_str_tabla) ? fp_dtt_ObtenerOpcionesAgrupado(p_str_tabla) : fp_dtt_ObtenerOpcionesAgrupado(p_dtt_coleccion, p_str_recurso), "texto", "campo", Aplicacion.f_str_textoRecurso("res_etiquetas_mvc", "campo"), null).ToHtmlString();
             t_li.Controls.Add(t_htg);
             t_ul.Controls.Add(t_li);
 
@@ -326,7 +325,6 @@ namespace Sammmvc.App_Start.Controles
         /// <returns></returns>
         private static DataTable fp_dtt_ObtenerOpcionesAgrupado(DataTable p_dtt_coleccion, string p_str_recurso)
         {
-            ConsultaBD t_cbd = new ConsultaBD();
             DataTable t_dtt = new DataTable();
             t_dtt.Columns.Add("texto", typeof(string));
             t_dtt.Columns.Add("campo", typeof(string));

@@ -57,7 +57,7 @@ namespace Sammmvc.App_Start.Controles
         {
 
             StringBuilder t_stb = new StringBuilder();
-            StringWriter t_stw = new System.IO.StringWriter(t_stb);
+            StringWriter t_stw = new StringWriter(t_stb);
             HtmlTextWriter t_htw = new HtmlTextWriter(t_stw);
             HtmlGenericControl t_hcg_indicador = new HtmlGenericControl("div");
             t_hcg_indicador.ID = "divIndicadorContenedor";
@@ -79,7 +79,7 @@ namespace Sammmvc.App_Start.Controles
 
 
             string t_str_listadoIndicadores = VUtilitarioWeb.f_str_EjecutarPeticionHTTP("api/rep/obtenerIndicadores",
-                                        HttpMethod.Post, (JObject)null, new AuthenticationHeaderValue("Bearer", new VAutenticacion().f_str_obtenerTokenUsuario())).Result;
+                                        HttpMethod.Post, null, new AuthenticationHeaderValue("Bearer", new VAutenticacion().f_str_obtenerTokenUsuario())).Result;
 
             s_guardarListadoIndicadores(t_str_listadoIndicadores);
             DataTable t_dtt_indicadores = new DataTable();
@@ -88,11 +88,11 @@ namespace Sammmvc.App_Start.Controles
             foreach (JObject t_obj_indicador in JArray.Parse(t_str_listadoIndicadores))
             {
                 DataRow t_drw_indicador = t_dtt_indicadores.NewRow();
-                t_drw_indicador["reporte"] = ((JToken)t_obj_indicador["reporte"]).ToString();
-                t_drw_indicador["id"] = ((JToken)t_obj_indicador["id"]).ToString();
+                t_drw_indicador["reporte"] = t_obj_indicador["reporte"].ToString();
+                t_drw_indicador["id"] = t_obj_indicador["id"].ToString();
                 t_dtt_indicadores.Rows.Add(t_drw_indicador);
             }
-            string t_str_control = BusquedaAvanzada.s_enlazar("bus_indicador", t_dtt_indicadores, "reporte", "id", VUtilitario.f_str_obtenerRecurso("res_etiquetas_mvc", "indicador"), (JObject)null).ToHtmlString();
+            string t_str_control = BusquedaAvanzada.s_enlazar("bus_indicador", t_dtt_indicadores, "reporte", "id", VUtilitario.f_str_obtenerRecurso("res_etiquetas_mvc", "indicador"), null).ToHtmlString();
             t_hcg_contBusqueda.InnerHtml = t_str_control;
             t_hcg_indicador.Controls.Add(t_hcg_contBusqueda);
             t_hcg_indicador.Controls.Add(t_hcg_busqueda);
@@ -133,7 +133,7 @@ namespace Sammmvc.App_Start.Controles
         {
 
             StringBuilder t_stb = new StringBuilder();
-            StringWriter t_stw = new System.IO.StringWriter(t_stb);
+            StringWriter t_stw = new StringWriter(t_stb);
             HtmlTextWriter t_htw = new HtmlTextWriter(t_stw);
             HtmlTable t_htt = new HtmlTable();
             HtmlTableRow t_htr;
@@ -146,8 +146,8 @@ namespace Sammmvc.App_Start.Controles
             JObject t_objnode;
             JArray t_arr_lista = new JArray();
             JArray t_arr_listado = JArray.Parse(fp_str_obtenerListadoIndicadores());
-            JToken t_com_listado = t_arr_listado.SelectToken("$.[?(@.id == '" + ((JToken)t_obj_info["id"]).ToString() + "')]");
-            string p_str_procedimiento = ((JToken)t_com_listado["sp"]).ToString();
+            JToken t_com_listado = t_arr_listado.SelectToken("$.[?(@.id == '" + t_obj_info["id"].ToString() + "')]");
+            string p_str_procedimiento = t_com_listado["sp"].ToString();
             t_obj_objeto.Add("sp", p_str_procedimiento);
             double t_dob_valor = 0;
             foreach (string t_str_key in t_obj_info.Properties().Select(p => p.Name).ToList())
@@ -156,8 +156,8 @@ namespace Sammmvc.App_Start.Controles
                 {
                     t_objnode = new JObject();
                     t_objnode.Add("parametro", t_str_key);
-                    t_objnode.Add("valor", ((JToken)t_obj_info[t_str_key]).ToString());
-                    t_objnode.Add("tipo", ((JToken)t_com_listado["filtros"].SelectToken("$.[?(@.id == '" + t_str_key + "')]")["idtipo"]).ToString());
+                    t_objnode.Add("valor", t_obj_info[t_str_key].ToString());
+                    t_objnode.Add("tipo", t_com_listado["filtros"].SelectToken("$.[?(@.id == '" + t_str_key + "')]")["idtipo"].ToString());
                     t_arr_lista.Add(t_objnode);
                 }
             }
@@ -187,10 +187,10 @@ namespace Sammmvc.App_Start.Controles
                         t_dob_maximo = ((JArray)t_obj_result["NewDataSet"][p_str_procedimiento]).Max(p => (double)p["valor"]);
                         foreach (JObject t_obj_key in t_obj_result["NewDataSet"][p_str_procedimiento])
                         {
-                            t_dob_valor = Math.Round(double.Parse(((JToken)t_obj_key["valor"]).ToString().Replace(".", ",")), 2);
+                            t_dob_valor = Math.Round(double.Parse(t_obj_key["valor"].ToString().Replace(".", ",")), 2);
                             t_htr = new HtmlTableRow();
                             t_htc = new HtmlTableCell();
-                            t_htc.InnerText = ((JToken)t_obj_key["periodo"]).ToString();
+                            t_htc.InnerText = t_obj_key["periodo"].ToString();
                             t_htr.Cells.Add(t_htc);
                             t_htc = new HtmlTableCell();
                             t_htc.InnerText = t_dob_valor.ToString();
@@ -204,12 +204,12 @@ namespace Sammmvc.App_Start.Controles
                         break;
                     case "JObject":
                         JObject t_obj_valor = (JObject)t_obj_result["NewDataSet"][p_str_procedimiento];
-                        t_dob_valor = Math.Round(double.Parse(((JToken)t_obj_valor["valor"]).ToString().Replace(".", ",")), 2);
+                        t_dob_valor = Math.Round(double.Parse(t_obj_valor["valor"].ToString().Replace(".", ",")), 2);
                         t_dob_maximo = t_dob_valor;
 
                         t_htr = new HtmlTableRow();
                         t_htc = new HtmlTableCell();
-                        t_htc.InnerText = ((JToken)t_obj_valor["periodo"]).ToString();
+                        t_htc.InnerText = t_obj_valor["periodo"].ToString();
                         t_htr.Cells.Add(t_htc);
                         t_htc = new HtmlTableCell();
                         t_htc.InnerText = t_dob_valor.ToString();

@@ -54,7 +54,7 @@ namespace Sammmvc.App_Code.Interfaz.Sammweb
                 .Select(x => new CompraSugerida
                 {
                     Id_producto = int.Parse(x.Key.id_producto),
-                    Producto = x.Max(p => p.producto).ToString(),
+                    Producto = x.Max(p => p.producto),
                     ProveedoresDetalle = x.Select(r => new ProveedorCompraSugerida
                     {
                         Id_proveedor = int.Parse(r.id_proveedor),
