@@ -1,6 +1,4 @@
 namespace Sammmvc.App_Start.Controles {
-    #region
-
     using System;
     using System.IO;
     using System.Text;
@@ -14,13 +12,9 @@ namespace Sammmvc.App_Start.Controles {
     using samcore;
     using samcore.Utilitario;
 
-    #endregion
-
     public static class BusquedaAvanzada {
         public static MvcHtmlString s_enlazar(string p_str_id, string p_str_tabla, string p_str_filtro,
                                               string p_str_campo, string p_str_recurso, JObject p_obj_campo) {
-            #region
-
             StringBuilder stringBuilder = new StringBuilder();
             StringWriter stringWriter = new StringWriter(stringBuilder);
             HtmlTextWriter htmlTextWriter = new HtmlTextWriter(stringWriter);
@@ -32,15 +26,11 @@ namespace Sammmvc.App_Start.Controles {
                                                                            p_obj_campo, false, true);
             hgc_busqueda.RenderControl(htmlTextWriter);
 
-            #endregion
-
             return MvcHtmlString.Create(stringBuilder.ToString());
         }
 
         public static MvcHtmlString s_enlazar(string p_str_id, string p_str_tabla, string p_str_filtro,
                                               string p_str_campo, string p_str_recurso) {
-            #region
-
             StringBuilder stringBuilder = new StringBuilder();
             StringWriter stringWriter = new StringWriter(stringBuilder);
             HtmlTextWriter htmlTextWriter = new HtmlTextWriter(stringWriter);
@@ -51,8 +41,6 @@ namespace Sammmvc.App_Start.Controles {
                                                                                                  p_str_campo), false,
                                                                            null, false, true);
             hgc_busqueda.RenderControl(htmlTextWriter);
-
-            #endregion
 
             return MvcHtmlString.Create(stringBuilder.ToString());
         }
@@ -72,8 +60,6 @@ namespace Sammmvc.App_Start.Controles {
         public static MvcHtmlString s_enlazar(string p_str_id, System.Data.DataTable p_dtt, string p_str_textField, string p_str_valueField,
                                               string p_str_recurso, bool p_bol_dependiente, JObject p_obj_campo,
                                                 bool p_bol_obligatorio, bool p_bol_cargarValorDefecto) {
-            #region
-
             StringBuilder stringBuilder = new StringBuilder();
             StringWriter stringWriter = new StringWriter(stringBuilder);
             HtmlTextWriter htmlTextWriter = new HtmlTextWriter(stringWriter);
@@ -85,15 +71,11 @@ namespace Sammmvc.App_Start.Controles {
                                                                            p_bol_dependiente, p_obj_campo, p_bol_obligatorio, p_bol_cargarValorDefecto);
             hgc_busqueda.RenderControl(htmlTextWriter);
 
-            #endregion
-
             return MvcHtmlString.Create(stringBuilder.ToString());
         }
 
         public static MvcHtmlString s_enlazarSinTabla(string p_str_id, string p_str_name, string p_str_textField,
                                                        string p_str_valueField, string p_str_recurso) {
-            #region
-
             StringBuilder stringBuilder = new StringBuilder();
             StringWriter stringWriter = new StringWriter(stringBuilder);
             HtmlTextWriter htmlTextWriter = new HtmlTextWriter(stringWriter);
@@ -108,8 +90,6 @@ namespace Sammmvc.App_Start.Controles {
                                                                            v_str_coleccion,
                                                                            false, null,false,true);
             hgc_busqueda.RenderControl(htmlTextWriter);
-
-            #endregion
 
             return MvcHtmlString.Create(stringBuilder.ToString());
         }
@@ -128,8 +108,6 @@ namespace Sammmvc.App_Start.Controles {
                                                                        string p_str_recurso, string p_str_coleccion,
                                                                        bool p_bol_dependiente, JObject p_obj_campo,
                                                                        bool p_bol_obligatorio, bool p_bol_cargarValorDefecto) {
-            #region
-
             HtmlGenericControl hgc_div = new HtmlGenericControl("div");
             hgc_div.Attributes.Add("class", "col input-field s11");
             HtmlInputText hig_txt = new HtmlInputText();
@@ -181,8 +159,6 @@ namespace Sammmvc.App_Start.Controles {
                 hgc_div.Controls.Add(hgc_divExtra);
             }
 
-            #endregion
-
             return hgc_div;
         }
 
@@ -194,8 +170,6 @@ namespace Sammmvc.App_Start.Controles {
         /// <param name="p_str_columna">Campo de la tabla principal que mostrara como lista de datos</param>
         /// <returns>Cadena con los datos</returns>
         private static string f_str_cargarResultado(string p_str_tabla, string p_str_filtro, string p_str_columna) {
-            #region
-
             System.Data.DataTable p_dtt_dt = new System.Data.DataTable();
             string v_str_columnas;
             if(p_str_columna == string.Empty) {
@@ -208,8 +182,6 @@ namespace Sammmvc.App_Start.Controles {
             }
             ConsultaBD CBD = new ConsultaBD();
             p_dtt_dt = CBD.f_dtt_datosXtabla(p_str_tabla, p_str_filtro, v_str_columnas, "");
-
-            #endregion
 
             return f_str_GenerarColeccion(p_dtt_dt, p_str_columna, "id");
         }

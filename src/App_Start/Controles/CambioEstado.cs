@@ -1,6 +1,4 @@
 namespace Sammmvc.App_Start.Controles {
-    #region
-
     using capadatos.samm_datos;
     using Sammmvc.App_Code.Seguridad;
     using samcore;
@@ -13,8 +11,6 @@ namespace Sammmvc.App_Start.Controles {
     using System.Web.UI;
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
-
-    #endregion
 
     public class CambioEstado {
         #region propiedades
